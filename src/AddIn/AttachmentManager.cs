@@ -55,22 +55,22 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
             if (faxFileList != null && null != voiceFileList)
             {
                 // Is voice only message
-                if (faxFileList.Count == 1 && voiceFileList.Count == 0)
+                if (voiceFileList.Count == 1 && faxFileList.Count == 0)
                 {
                     messageType = MessageType.Voice;
                 }
                 // Is combine message
-                else if (faxFileList.Count == 1 && voiceFileList.Count == 1)
+                else if (voiceFileList.Count == 1 && faxFileList.Count == 1)
                 {
-                    messageType = MessageType.VoiceFax;
+                    messageType = MessageType.VoiceWithFax;
                 }
                 // Is fax only message
-                else if (faxFileList.Count == 0 && voiceFileList.Count == 1)
+                else if (voiceFileList.Count == 0 && faxFileList.Count == 1)
                 {
                     messageType = MessageType.Fax;
                 }
                 // Is multi fax message
-                else if (faxFileList.Count == 0 && voiceFileList.Count == 2)
+                else if (voiceFileList.Count == 0 && faxFileList.Count == 2)
                 {
                     messageType = MessageType.MultitiFax;
                 }

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems;
 using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab;
 using Lorvolin.CA.OutlookIntegration2010.Properties;
-using Lorvolin.CA.OutlookIntegration2010.ThisAddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using Lorvolin.CA.OutlookIntegrationCommon.Log;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.LoggerIF;
 

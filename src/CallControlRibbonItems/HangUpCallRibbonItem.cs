@@ -5,10 +5,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
     using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems;
     using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab;
     using Lorvolin.CA.OutlookIntegrationDataContracts;
-    using Lorvolin.CA.OutlookIntegrationUtility;
     using Lorvolin.LoggerIF;
     using Lorvolin.CA.OutlookIntegrationCommon.Language;
-    using Lorvolin.CA.OutlookIntegrationCommon.CallControl.State;
     /// <summary>
     /// This button hangs up the call identified in the current call control info.
     /// </summary>

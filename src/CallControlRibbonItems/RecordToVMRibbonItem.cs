@@ -7,10 +7,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
     using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems;
     using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab;
     using Lorvolin.CA.OutlookIntegrationDataContracts;
-    using Lorvolin.CA.OutlookIntegrationUtility;
     using Lorvolin.LoggerIF;
     using Lorvolin.CA.OutlookIntegrationCommon.Language;
-    using Lorvolin.CA.OutlookIntegrationCommon.CallControl.State;
     /// <summary>
     /// This button toggles between starting and stopping a call recording to voicemail. Its state
     /// follows whichever of the StopRecordToVM and RecordToVM buttons the current call info marks

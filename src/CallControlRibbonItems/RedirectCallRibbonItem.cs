@@ -4,10 +4,7 @@ using Microsoft.Office.Core;
 using Lorvolin.LoggerIF;
 using Lorvolin.CA.OutlookIntegrationCommon.Common;
 using Lorvolin.CA.OutlookIntegrationCommon.Interface;
-using Lorvolin.CA.OutlookIntegrationCommon.InputInterface;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using Lorvolin.CA.OutlookIntegrationCommon.Utilities.CountryMark2;
-using Lorvolin.CA.OutlookIntegrationCommon.Grammar;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
 using Lorvolin.CA.OutlookIntegration2010.Properties;
 

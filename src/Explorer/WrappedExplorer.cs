@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Lorvolin.CA.OutlookIntegration2010.Ribbon;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
-using Lorvolin.CA.OutlookIntegrationCommon.Log;
 using Lorvolin.LoggerIF;
 using Microsoft.Office.Interop.Outlook;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Office.Tools.Ribbon;
 using Office = Microsoft.Office.Core;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonsTab;
@@ -12,7 +11,6 @@ using Lorvolin.CA.OutlookIntegrationCommon.Login;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.LoggerIF;
 using System.Timers;
-using WrappedExplorer.Manager;
 using System.Reflection;
 
 namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems

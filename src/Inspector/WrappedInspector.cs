@@ -134,9 +134,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.Inspector
                             // ※ Inspector側で１回だけapplyしないと、10が起動画面の場合に
                             //    個人用Ribbonを開こうとした際に20も開いてしまう等
                             //    動作がおかしくなるので、１回だけの実行に限定しています。
-                            if (this.windowType == WindowType.Call)
+                            if (this.windowType == WindowType.Contact)
                             {
-                                // The call screen is opened only when the window type is Call and
+                                // The call screen is opened only when the window type is Contact and
                                 // registration has just succeeded, keeping this a one-time step
                                 // per inspector.
                                 this.manager.ThisAddIn.CallUiManager.ActivateCallUi(this.inspector);

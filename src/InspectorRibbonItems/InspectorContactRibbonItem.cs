@@ -4,8 +4,6 @@ using Office = Microsoft.Office.Core;
 
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.CA.OutlookIntegrationCommon.RibbonContact;
-using Lorvolin.CA.OutlookIntegrationCommon.Utility;
-using Lorvolin.CA.OutlookIntegrationCommon.ConfigData;
 using Lorvolin.LoggerIF;
 using Lorvolin.CA.OutlookIntegrationCommon;
 

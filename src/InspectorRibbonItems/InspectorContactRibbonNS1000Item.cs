@@ -1,9 +1,7 @@
 using System.Reflection;
 using Lorvolin.CA.OutlookIntegration2010.Helper;
 using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab;
-using Lorvolin.CA.OutlookIntegration2010.ThisAddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using Lorvolin.CA.OutlookIntegrationCommon.Log;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.LoggerIF;
 using Microsoft.Office.Interop.Outlook;

@@ -11,11 +11,8 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 using Lorvolin.LoggerIF;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.CA.OutlookIntegrationCommon.Login;
-using Lorvolin.CA.OutlookIntegrationCommon.DataContracts;
 using Lorvolin.CA.OutlookIntegrationCommon.Contact;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using Lorvolin.CA.OutlookIntegrationCommon.Setup;
-using Lorvolin.CA.OutlookIntegrationCommon.General;
 
 namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
 {

@@ -85,15 +85,15 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
                     // must be set before the collection is filled.
                     this.MessageType = wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetMessageType(wrappedInspector.Inspector.CurrentItem);
                     this.filePathCollection = new Dictionary<FileType, List<FileInfo>>();
-                    // FaxWithVoice matches both this check and the fax check below, so such a
+                    // VoiceWithFax matches both this check and the fax check below, so such a
                     // message gets both a Voice and a Fax entry.
-                    if (this.MessageType == MessageType.Voice || this.MessageType == MessageType.VoiceWithFax || this.MessageType == MessageType.FaxWithVoice)
+                    if (this.MessageType == MessageType.Voice || this.MessageType == MessageType.VoiceWithFax)
                     {
                         this.filePathCollection[FileType.Voice] = wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetAttachedSoundPath(wrappedInspector.Inspector.CurrentItem);
 
                     }
 
-                    if (this.MessageType == MessageType.Fax || this.MessageType == MessageType.FaxWithVoice)
+                    if (this.MessageType == MessageType.Fax || this.MessageType == MessageType.VoiceWithFax)
                     {
                         this.filePathCollection[FileType.Fax] = wrappedInspector.Manager.ThisAddIn.EmailManager.AttachmentManager.GetAttachedFaxPath(wrappedInspector.Inspector.CurrentItem);
                     }

@@ -4,7 +4,6 @@ using Lorvolin.LoggerIF;
 using Lorvolin.CA.OutlookIntegrationCommon.Common;
 using Lorvolin.CA.OutlookIntegrationCommon.Interface;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
-using Lorvolin.CA.OutlookIntegrationCommon.Utilities.CountryMark2;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
 using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
@@ -31,9 +30,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems.NS1000RibbonIt
             this.Image = global::Lorvolin.CA.OutlookIntegration2010.Properties.Resources.playbackPC_png32;
             // The list is taken once, at construction; sound files added to the tab later are not
             // picked up by this button.
-            if (ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Sound))
+            if (ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Voice))
             {
-                this.soundPathList = ribbonTab.FilePathCollection[FileType.Sound];
+                this.soundPathList = ribbonTab.FilePathCollection[FileType.Voice];
             }
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
         }

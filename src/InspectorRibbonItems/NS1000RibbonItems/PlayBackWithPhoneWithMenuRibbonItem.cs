@@ -12,7 +12,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems.NS1000RibbonIt
     using Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab;
     using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
     using Lorvolin.LoggerIF;
-    using Lorvolin.CA.OutlookIntegrationUtility;
     using Lorvolin.CA.OutlookIntegration2010.Properties;
     using Lorvolin.CA.OutlookIntegrationCommon.Language;
     using RibbonXControls = Lorvolin.CA.OutlookIntegrationCommon.RibbonXControls;
@@ -49,9 +48,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems.NS1000RibbonIt
             // stays null and the menu is empty.
             if ((null != ribbonTab)
                 && (null != ribbonTab.FilePathCollection)
-                && ribbonTab.FilePathCollection.ContainsKey(FileType.Audio))
+                && ribbonTab.FilePathCollection.ContainsKey(FileType.Voice))
             {
-                soundPathList = ribbonTab.FilePathCollection[FileType.Audio];
+                soundPathList = ribbonTab.FilePathCollection[FileType.Voice];
             }
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
         }

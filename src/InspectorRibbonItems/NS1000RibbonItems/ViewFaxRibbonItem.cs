@@ -37,11 +37,11 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems.NS1000RibbonIt
             this.Caption = OILanguageController.GetInstance.NS1000.ViewFax;
             this.Image = Resources.fax_png32;
             // Without a FromFax entry, faxFilePath stays null and OnAction does nothing.
-            if (ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.FromFax))
+            if (ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Fax))
             {
                 // This holds the tab's own list object, so changes made to that list are seen
                 // here.
-                this.faxFilePath = ribbonTab.FilePathCollection[FileType.FromFax];
+                this.faxFilePath = ribbonTab.FilePathCollection[FileType.Fax];
             }
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

@@ -8,16 +8,23 @@ using System.Reflection;
 
 namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
 {
+  /// <summary>
+  /// Ribbon button that puts the call currently tracked by the item on hold.
+  /// </summary>
   public class HoldCallRibbonItem : CA.OutlookIntegration2010.InspectorRibbonItems.AbstractCallControlRibbonItem
   {
-    #region pblic methods
+    #region public methods
 
     public HoldCallRibbonItem(AbstractInspectorRibbonTab ribbonTab)
       : base(ribbonTab, CallControlButtonType.Hold)
     {
+      DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
       FeatureName = "Call.Control.Hold";
       Caption = OILanguageController.GetInstance.Call.HoldCall;
       Image = Resources.onhold_png32;
+
+      DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
     }
 
     public override void OnAction()

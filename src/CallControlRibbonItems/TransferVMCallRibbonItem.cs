@@ -8,16 +8,23 @@ using System.Reflection;
 
 namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
 {
+  /// <summary>
+  /// Ribbon button that transfers the call currently tracked by the item to voice mail.
+  /// </summary>
   public class TransferVMCallRibbonItem : CA.OutlookIntegration2010.InspectorRibbonItems.AbstractCallControlRibbonItem
   {
-    #region pblic methods
+    #region public methods
 
     public TransferVMCallRibbonItem(AbstractInspectorRibbonTab ribbonTab)
       : base(ribbonTab, CallControlButtonType.TransferToVM)
     {
+      DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
       FeatureName = "Call.Control.TransferToVM";
       Caption = OILanguageController.GetInstance.Call.TransferToVM;
       Image = Resources.transferToVM_png32;
+
+      DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
     }
 
     public override void OnAction()

@@ -681,6 +681,8 @@ namespace Microsoft.Office.Interop.Outlook
             }
             EventSink.Raise(close, "Inspector.Close", h => h());
             application.InspectorList.Remove(this);
+            // A closed window no longer shows an item.
+            CurrentItem = null;
         }
     }
 

@@ -25,7 +25,7 @@ namespace Microsoft.Office.StandIn
                 }
                 catch (Exception ex)
                 {
-                    Console.Error.WriteLine("[Office stand-in] a handler of " + eventName + " threw: " + ex);
+                    Console.Error.WriteLine("[Office stand-in] a handler of " + eventName + " threw: " + ex.GetType().Name + ": " + ex.Message);
                 }
             }
         }

@@ -1,0 +1,94 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Threading;
+using Lorvolin.CA.CAServerStandIn;
+using Lorvolin.CA.OutlookHostExample;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lorvolin.CA.OutlookIntegration2010.Tests
+{
+    /// <summary>
+    /// One add-in for the tests of the "AddIn" collection: the CA server stand-in on the loopback
+    /// address of the settings, and ThisAddIn loaded by the host example in the Outlook stand-in.
+    /// Tests leave no call, window or selection behind.
+    /// </summary>
+    public class AddInFixture : IDisposable
+    {
+        private readonly StringWriter output = new StringWriter();
+
+        public AddInFixture()
+        {
+            string settingsFolder = ConfigurationManager.AppSettings["SettingsFolder"];
+            if (Directory.Exists(settingsFolder))
+            {
+                Directory.Delete(settingsFolder, true);
+            }
+            Server = new CAServer(ConfigurationManager.AppSettings["CAServerAddress"], TextWriter.Synchronized(output));
+            Server.Start();
+            Host = new OutlookHost();
+            Host.Start();
+            WaitFor(() => Host.AddIn.Controller.AccountManager.LoginStatus == "Log In");
+        }
+
+        public CAServer Server { get; private set; }
+
+        public OutlookHost Host { get; private set; }
+
+        public ThisAddIn AddIn
+        {
+            get { return Host.AddIn; }
+        }
+
+        /// <summary>
+        /// What the server printed so far.
+        /// </summary>
+        public string ServerOutput
+        {
+            get { lock (output) { return output.ToString(); } }
+        }
+
+        /// <summary>
+        /// Polls a condition (on the test thread) until it holds or the time is up.
+        /// </summary>
+        public bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Waits until the server printed a line containing the text after the mark.
+        /// </summary>
+        public bool WaitForServer(int mark, string text)
+        {
+            return WaitFor(() => ServerOutput.Substring(mark).Contains(text));
+        }
+
+        public int Mark()
+        {
+            return ServerOutput.Length;
+        }
+
+        public void Dispose()
+        {
+            Host.Quit();
+            Server.Stop();
+        }
+    }
+
+    [CollectionDefinition("AddIn")]
+    public class AddInCollection : ICollectionFixture<AddInFixture>
+    {
+    }
+}

@@ -36,6 +36,7 @@ namespace Lorvolin.CA.OutlookHostExample
             Application = new ApplicationClass();
             Store = new OutlookStore(Application);
             Window = Application.ActiveExplorer();
+            Application.Inspectors.NewInspector += OnNewInspector;
         }
 
         public ApplicationClass Application { get; private set; }
@@ -47,6 +48,28 @@ namespace Lorvolin.CA.OutlookHostExample
         /// The window the actions act on: an Explorer or an Inspector.
         /// </summary>
         public object Window { get; set; }
+
+        /// <summary>
+        /// A window that opens becomes the current window, as it gets the focus in Outlook.
+        /// </summary>
+        private void OnNewInspector(Inspector inspector)
+        {
+            ContactItem contact = inspector.CurrentItem as ContactItem;
+            MailItem mail = inspector.CurrentItem as MailItem;
+            Console.WriteLine(null != contact
+                ? string.Format("[Outlook] contact window opened: \"{0}\" business {1}{2}", contact.FullName,
+                    contact.BusinessTelephoneNumber, contact.Saved ? string.Empty : " (new, unsaved)")
+                : string.Format("[Outlook] mail window opened: \"{0}\" to: {1}", mail.Subject, mail.To));
+            ((InspectorEvents_10_Event)inspector).Close += () =>
+            {
+                Console.WriteLine("[Outlook] window closed");
+                if (Window == inspector)
+                {
+                    Window = Application.ActiveExplorer();
+                }
+            };
+            Window = inspector;
+        }
 
         /// <summary>
         /// Starts the UI thread and loads the add-in on it.
@@ -229,7 +252,7 @@ namespace Lorvolin.CA.OutlookHostExample
                     ((MailItem)item).Display(false);
                 }
             });
-            Window = Ui(() => Application.Inspectors.Cast<Inspector>().LastOrDefault(i => i.CurrentItem == item));
+            Window = Ui(() => Application.Inspectors.Cast<Inspector>().LastOrDefault(i => i.CurrentItem == item)) ?? Window;
         }
 
         /// <summary>
@@ -242,6 +265,14 @@ namespace Lorvolin.CA.OutlookHostExample
             {
                 Ui(() => inspector.Close(OlInspectorClose.olDiscard));
             }
+            Window = Application.ActiveExplorer();
+        }
+
+        /// <summary>
+        /// Makes the main window current.
+        /// </summary>
+        public void Main()
+        {
             Window = Application.ActiveExplorer();
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
+using Lorvolin.CA.OutlookIntegrationCommon.Contact;
 using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
 
 namespace Lorvolin.CA.OutlookIntegrationCommon.Interface
@@ -36,11 +37,27 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Interface
     }
 
     /// <summary>
-    /// A contact menu built for one Outlook item.
+    /// A contact menu built for one Outlook item: the people it offers, filled by the contact menu
+    /// manager.
     /// </summary>
     public interface IContactMenu
     {
+        /// <summary>
+        /// The caller's number of a call mail; offered as it is when no contact has it.
+        /// </summary>
         string PhoneNumber { get; set; }
+
+        /// <summary>
+        /// The sender of a mail (the contacts that have its address, or its name and address).
+        /// </summary>
+        List<IContactContextMenu> SenderList { get; }
+
+        /// <summary>
+        /// The recipients of a mail, the caller's contacts, the selected contacts or the members of a
+        /// distribution list.
+        /// </summary>
+        List<IContactContextMenu> RecipientList { get; }
+
         void SetController(AddInController controller);
     }
 
@@ -61,5 +78,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Interface
     {
         void Initialize();
         void Deinitialize();
+
+        /// <summary>
+        /// Opens a new mail draft addressed to the given people.
+        /// </summary>
+        void Compose(List<EmailInfo> emailInfoList);
     }
 }

@@ -9,7 +9,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Language
 {
     /// <summary>
     /// Holds the texts of the add-in in the current language. The texts of each language come from
-    /// the language data file embedded in the add-in (OILanguage.&lt;language&gt;.xml), one element
+    /// the language data file embedded in the add-in (OILanguage_&lt;language&gt;.xml), one element
     /// per section and one child element per text. English is loaded at start;
     /// OILanguageManager.ChangeLanguage loads another file.
     /// </summary>
@@ -110,7 +110,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Language
             bool loaded = false;
             try
             {
-                string resourceName = "Lorvolin.CA.OutlookIntegrationCommon.OILanguage." + language + ".xml";
+                string resourceName = "Lorvolin.CA.OutlookIntegrationCommon.OILanguage_" + language + ".xml";
                 using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
                 {
                     if (null == stream)

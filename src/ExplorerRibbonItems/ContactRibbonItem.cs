@@ -153,6 +153,24 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
         }
 
         /// <summary>
+        /// Connect events: the selection decides the button's state.
+        /// </summary>
+        protected override void ConnectEvents()
+        {
+            base.ConnectEvents();
+            ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange += new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+        }
+
+        /// <summary>
+        /// Disconnect events.
+        /// </summary>
+        protected override void DisconnectEvents()
+        {
+            base.DisconnectEvents();
+            ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange -= new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+        }
+
+        /// <summary>
         /// Explorer selection change.
         /// </summary>
         private void Explorer_SelectionChange()

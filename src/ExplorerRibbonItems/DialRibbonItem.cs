@@ -187,6 +187,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
         else
         {
           dialHistoryList.Clear();
+          UpdateDialedHistory();
         }
       }
       catch (Exception ex)

@@ -1,9 +1,34 @@
+using System.IO;
+using System.Reflection;
+using Lorvolin.CA.OutlookIntegrationCommon.Connection;
+using Lorvolin.LoggerIF;
+
 namespace Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000
 {
-    // SKELETON: to be implemented (issue 4)
+    /// <summary>
+    /// Voice messages of the unified messaging mails: playback on the user's phone through the
+    /// CA server, and the label of a message in the playback menu.
+    /// </summary>
     public class UmaManager
     {
-        public void CallUma(string filePath) { }
-        public string GetVoiceMessageType(string fileName) { return string.Empty; }
+        /// <summary>
+        /// Asks the CA server to play the voice message (by its file name) on the user's phone.
+        /// </summary>
+        public void CallUma(string filePath)
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            DataConnectorManager.Instance.CallConnector.PlayVoiceMessage(Path.GetFileName(filePath));
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// The playback menu's label of a voice message: its file name, e.g. "voice_0001.wav".
+        /// </summary>
+        public string GetVoiceMessageType(string fileName)
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return Path.GetFileName(fileName);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Windows.Forms;
 using Lorvolin.CA.OutlookIntegration2010.Explorer;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Lorvolin.CA.OutlookIntegrationCommon.PresencePanel;
@@ -193,7 +194,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Features.Presence
             {
                 customTaskPane.VisibleChanged -= CustomTaskPaneVisibleChanged;
                 customTaskPane.DockPositionChanged -= CustomTaskPaneDockPositionChanged;
-                // Removing the pane disposes it; the panel is left to its owner.
+                // Removing the pane disposes the pane but not its control.
                 wrappedExplorer.Manager.ThisAddIn.CustomTaskPanes.Remove(customTaskPane);
                 customTaskPane = null;
 
@@ -251,10 +252,35 @@ namespace Lorvolin.CA.OutlookIntegration2010.Features.Presence
 
             try
             {
-                ScreenData = GetPanelScreenData();
-                if (null != PanelOrientationUpdated)
+                // Read once the move has been processed: during the move event the panel's screen
+                // position can still be the old one.
+                wrappedExplorer.Manager.ThisAddIn.Controller.UIThreadAccessor.BeginInvoke(new MethodInvoker(UpdatePanelOrientation));
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), ex.Message, ex);
+            }
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+        }
+
+        /// <summary>
+        /// Keeps the panel's new place and reports it with the pane's orientation
+        /// </summary>
+        private void UpdatePanelOrientation()
+        {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            try
+            {
+                // The pane may have been removed meanwhile.
+                if (null != customTaskPane)
                 {
-                    PanelOrientationUpdated(customTaskPane, GetOrientation(customTaskPane.DockPosition));
+                    ScreenData = GetPanelScreenData();
+                    if (null != PanelOrientationUpdated)
+                    {
+                        PanelOrientationUpdated(customTaskPane, GetOrientation(customTaskPane.DockPosition));
+                    }
                 }
             }
             catch (Exception ex)

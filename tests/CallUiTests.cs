@@ -1,0 +1,296 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Lorvolin.CA.OutlookIntegration2010.Ribbon;
+using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
+using Lorvolin.CA.OutlookIntegrationCommon.Contact;
+using Lorvolin.CA.OutlookIntegrationCommon.Features.Call;
+using Lorvolin.CA.OutlookIntegrationCommon.Interface;
+using Lorvolin.CA.OutlookIntegrationDataContracts;
+using Microsoft.Office.Interop.Outlook;
+using Xunit;
+
+namespace Lorvolin.CA.OutlookIntegration2010.Tests
+{
+    /// <summary>
+    /// The contact window of a call (I1-I3): a call comes in at the CA server stand-in, the
+    /// caller's contact opens in the Outlook stand-in with the Call Control tab driving that call.
+    /// </summary>
+    [Collection("AddIn")]
+    public class CallUiTests
+    {
+        private static readonly string[] CallControlFeatures =
+        {
+            "Call.Control.Status", "Call.Control.Answer", "Call.Control.Redirect", "Call.Control.HangUp", "Call.Control.Hold",
+            "Call.Control.Park", "Call.Control.RecordToVM", "Call.Control.TransferToVM", "Call.Control.Memo", "Call.Control.Transfer"
+        };
+
+        private readonly AddInFixture fixture;
+
+        public CallUiTests(AddInFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>
+        /// I1: a call from Alice's business number opens Alice; ending unanswered closes it.
+        /// </summary>
+        [Fact]
+        public void IncomingCallOpensCallersContactAndUnansweredEndClosesIt()
+        {
+            string callId = Incoming("2001");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Alice);
+            Assert.NotNull(window);
+            Assert.Contains(fixture.Host.ListControls(), line => line.StartsWith("    button [CallStatus] label=\"Ringing\""));
+
+            fixture.Server.Execute("hangup " + callId);
+            Assert.True(fixture.WaitFor(() => !window.IsOpen));
+        }
+
+        /// <summary>
+        /// I1: an unknown number opens a new unsaved contact holding it.
+        /// </summary>
+        [Fact]
+        public void UnknownNumberOpensNewContactWithThatNumber()
+        {
+            string callId = Incoming("5550199");
+            InspectorClass window = WaitForWindow(item => item is ContactItem && ((ContactItem)item).BusinessTelephoneNumber == "5550199");
+            Assert.NotNull(window);
+            Assert.Equal(string.Empty, ((ContactItem)window.CurrentItem).EntryID);
+
+            fixture.Server.Execute("hangup " + callId);
+            Assert.True(fixture.WaitFor(() => !window.IsOpen));
+        }
+
+        /// <summary>
+        /// I3: Answer and Hang up in the contact window reach the server for this call; the
+        /// answered call leaves the window open; closing it releases its tabs.
+        /// </summary>
+        [Fact]
+        public void AnswerAndHangUpFromContactWindowReachServer()
+        {
+            int tabs = CallControlTabs();
+            string callId = Incoming("2003");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
+            Assert.NotNull(window);
+            Assert.Equal(tabs + 1, CallControlTabs());
+
+            int mark = fixture.Mark();
+            fixture.Host.Click("Answer");
+            Assert.True(fixture.WaitForServer(mark, "request CallCommand AnswerCall callId=" + callId));
+            Assert.True(fixture.WaitForServer(mark, "call " + callId + " Talking"));
+            Assert.True(fixture.WaitFor(() => "Talking" == Status(callId)));
+
+            fixture.Host.Click("HangUp");
+            Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + callId));
+            Assert.True(fixture.WaitFor(() => null == Status(callId)));
+            Assert.True(window.IsOpen);
+
+            fixture.Host.Close();
+            Assert.Equal(tabs, CallControlTabs());
+        }
+
+        /// <summary>
+        /// I1/I3: a contact closed while its call rings, then opened by hand, gets the controls
+        /// of that call again.
+        /// </summary>
+        [Fact]
+        public void OpeningContactOnLiveCallAttachesControls()
+        {
+            string callId = Incoming("2001");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Alice);
+            Assert.NotNull(window);
+            fixture.Host.Close();
+
+            fixture.Host.Open(fixture.Host.Store.Alice);
+            int mark = fixture.Mark();
+            fixture.Host.Click("HangUp");
+            Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + callId));
+            Assert.True(fixture.WaitFor(() => null == Status(callId)));
+            fixture.Host.Close();
+        }
+
+        /// <summary>
+        /// I2: with a licence, the status label and each button's visible and enabled state
+        /// follow the call.
+        /// </summary>
+        [Fact]
+        public void LicensedControlsFollowCallState()
+        {
+            FeatureManager.UpdateAvailability(CallControlFeatures, true);
+            string callId = null;
+            try
+            {
+                callId = Incoming("2003");
+                Assert.NotNull(WaitForWindow(item => item == fixture.Host.Store.Carol));
+                Assert.True(fixture.WaitFor(() => Control("CallStatus").Contains("label=\"Incoming Call\" visible=True enabled=True")));
+                Assert.EndsWith("visible=True enabled=True", Control("Answer"));
+                Assert.Contains("visible=False", Control("HoldCall"));
+
+                fixture.Host.Click("Answer");
+                Assert.True(fixture.WaitFor(() => Control("CallStatus").Contains("label=\"Connected\" visible=True")));
+                Assert.Contains("visible=False", Control("Answer"));
+                Assert.EndsWith("visible=True enabled=True", Control("HoldCall"));
+            }
+            finally
+            {
+                FeatureManager.UpdateAvailability(new string[0], true);
+                if (null != callId)
+                {
+                    fixture.Server.Execute("hangup " + callId);
+                    fixture.WaitFor(() => null == Status(callId));
+                }
+                fixture.Host.Close();
+            }
+        }
+
+        /// <summary>
+        /// A call rings from the number; returns its id.
+        /// </summary>
+        private string Incoming(string number)
+        {
+            return Regex.Match(fixture.Server.Execute("incoming " + number), @"call (\d+) IncomingRinging").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The open window whose item matches, once it is the current window.
+        /// </summary>
+        private InspectorClass WaitForWindow(System.Func<object, bool> isItem)
+        {
+            InspectorClass window = null;
+            fixture.WaitFor(() => null != (window = fixture.Host.Window as InspectorClass) && window.IsOpen && isItem(window.CurrentItem));
+            return window;
+        }
+
+        /// <summary>
+        /// The call's status in the add-in's call list, or null when it is not live.
+        /// </summary>
+        private string Status(string callId)
+        {
+            return fixture.Host.Ui(() =>
+            {
+                CallControlInfo info = fixture.AddIn.Controller.CallManager.CallList[callId] as CallControlInfo;
+                return null != info ? info.CallStatus : null;
+            });
+        }
+
+        /// <summary>
+        /// The number of Call Control tabs the ribbon holds (one per open contact or mail window).
+        /// </summary>
+        private int CallControlTabs()
+        {
+            FieldInfo tabs = typeof(RibbonItemsManager).GetField("wrappedInspectorCollection", BindingFlags.NonPublic | BindingFlags.Instance);
+            return fixture.Host.Ui(() => ((IDictionary)tabs.GetValue(fixture.AddIn.RibbonItemsManager)).Count);
+        }
+
+        /// <summary>
+        /// The current window's line for the control with this tag.
+        /// </summary>
+        private string Control(string tag)
+        {
+            return fixture.Host.ListControls().FirstOrDefault(line => line.Contains("[" + tag + "]")) ?? string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// The rules of AbstractCallUiManager's call table.
+    /// </summary>
+    public class CallUiRuleTests
+    {
+        [Fact]
+        public void NullOrUnknownIdFindsNothing()
+        {
+            TableManager manager = new TableManager();
+            manager.Add("1", new CallUi());
+            bool displayed = true;
+
+            Assert.Null(manager.Get((string)null));
+            Assert.Null(manager.Get("2"));
+            Assert.Null(manager.Get((CallControlInfo)null));
+            Assert.Null(manager.IdOf(null));
+            Assert.Null(manager.IdOf(string.Empty));
+            Assert.False(manager.Exists(new CallControlInfo { CallId = "2" }, ref displayed));
+            Assert.True(displayed);
+            manager.Remove(new CallControlInfo { CallId = "2" });
+            Assert.NotNull(manager.Get("1"));
+        }
+
+        [Fact]
+        public void RenamedCallMovesToItsNewId()
+        {
+            TableManager manager = new TableManager();
+            CallUi callUi = new CallUi { ContactInfo = new OutlookContactInfo { CustomEntryId = "1" } };
+            manager.Add("1", callUi);
+
+            Assert.False(manager.Updated(new CallControlInfo { CallId = "2", PreviousCallId = "1" }));
+            Assert.False(manager.Updated(new CallControlInfo { CallId = "3", PreviousCallId = "9", IsCallIdChanged = true }));
+            Assert.True(manager.Updated(new CallControlInfo { CallId = "2", PreviousCallId = "1", IsCallIdChanged = true }));
+            Assert.Null(manager.Get("1"));
+            Assert.Same(callUi, manager.Get("2"));
+            Assert.Equal("2", callUi.CallControlInfo.CallId);
+            Assert.Equal("2", callUi.ContactInfo.CustomEntryId);
+        }
+
+        [Fact]
+        public void CallerNumberMatchesContactNumbersOnDigits()
+        {
+            IContactContextMenu contact = new OutlookContactInfo { PhoneBusiness = "(03) 1111-2222", PhoneMobile = "090 3333 4444" };
+            CallControlInfo business = new CallControlInfo { CallId = "1", CallerNumber = "0311112222" };
+            CallControlInfo mobile = new CallControlInfo { CallId = "2", CallerNumber = "090-3333-4444" };
+            CallControlInfo other = new CallControlInfo { CallId = "3", CallerNumber = "0311112223" };
+            CallControlInfo hidden = new CallControlInfo { CallId = "4", CallerNumber = string.Empty };
+
+            List<CallControlInfo> matches = new TableManager().Matching(
+                new List<CallControlInfo> { business, mobile, other, hidden }, contact);
+
+            Assert.Equal(new[] { business, mobile }, matches);
+        }
+
+        [Fact]
+        public void CallIdIsFoundByTheContactsEntryIdAndShownFollowsItsWindow()
+        {
+            ApplicationClass application = new ApplicationClass();
+            ContactItemClass contact = (ContactItemClass)application.CreateItem(OlItemType.olContactItem);
+            contact.Save();
+            TableManager manager = new TableManager();
+            CallUi callUi = new CallUi { ContactItem = contact };
+            manager.Add("7", callUi);
+            manager.Subscribe(callUi);
+
+            Assert.Equal("7", manager.IdOf(contact.EntryID.ToLowerInvariant()));
+            contact.Display(false);
+            Assert.True(callUi.IsShown);
+            callUi.IsContactItemOccupied = true;
+            contact.Close(OlInspectorClose.olDiscard);
+            Assert.False(callUi.IsShown);
+            Assert.False(callUi.IsContactItemOccupied);
+        }
+
+        /// <summary>
+        /// Opens the base's protected table to the tests.
+        /// </summary>
+        private class TableManager : AbstractCallUiManager
+        {
+            public override void Initialize() { }
+            public override void Deinitialize() { }
+            public override void InitializeCallUi(CallControlInfo callControlInfo) { }
+            public override void DeinitializeCallUi(CallControlInfo callControlInfo, bool callAnswered) { }
+            public override string GetCallUiName(CallControlInfo callControlInfo) { return null; }
+            public override void ShowCallUi(CallControlInfo callControlInfo, bool checkSetting) { }
+            public override void ActivateCallUi(object outlookInspector) { }
+            protected override bool CloseCallUi(CallUi callUi) { return false; }
+
+            public void Add(string callId, CallUi callUi) { AddCallUi(callId, callUi); }
+            public void Remove(CallControlInfo callControlInfo) { RemoveCallUi(callControlInfo, false); }
+            public CallUi Get(string callId) { return GetCallUi(callId); }
+            public CallUi Get(CallControlInfo callControlInfo) { return GetCallUi(callControlInfo); }
+            public string IdOf(string entryId) { return GetCallId(entryId); }
+            public bool Exists(CallControlInfo callControlInfo, ref bool displayed) { return IsContactItemExist(callControlInfo, ref displayed); }
+            public bool Updated(CallControlInfo callControlInfo) { return IsCallIdUpdated(callControlInfo); }
+            public void Subscribe(CallUi callUi) { SubscribeContactItemEvents(callUi); }
+            public List<CallControlInfo> Matching(List<CallControlInfo> calls, IContactContextMenu contact) { return GetCallControlInfoList(calls, contact); }
+        }
+    }
+}

@@ -1,8 +1,9 @@
+extern alias caserver;
+
 using System;
 using System.Configuration;
 using System.IO;
 using System.Threading;
-using Lorvolin.CA.CAServerStandIn;
 using Lorvolin.CA.OutlookHostExample;
 using Xunit;
 
@@ -26,14 +27,14 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             {
                 Directory.Delete(settingsFolder, true);
             }
-            Server = new CAServer(ConfigurationManager.AppSettings["CAServerAddress"], TextWriter.Synchronized(output));
+            Server = new caserver::Lorvolin.CA.CAServerStandIn.CAServer(ConfigurationManager.AppSettings["CAServerAddress"], TextWriter.Synchronized(output));
             Server.Start();
             Host = new OutlookHost();
             Host.Start();
             WaitFor(() => Host.AddIn.Controller.AccountManager.LoginStatus == "Log In");
         }
 
-        public CAServer Server { get; private set; }
+        public caserver::Lorvolin.CA.CAServerStandIn.CAServer Server { get; private set; }
 
         public OutlookHost Host { get; private set; }
 

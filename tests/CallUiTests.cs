@@ -65,6 +65,29 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
+        /// The settings decide whether a new contact pops up for an unknown caller.
+        /// </summary>
+        [Fact]
+        public void SettingKeepsUnsavedContactClosed()
+        {
+            fixture.AddIn.Controller.SettingsManager.SetData("PopupUnsavedContact", "false");
+            string callId = null;
+            try
+            {
+                int windows = fixture.Host.Application.Inspectors.Count;
+                callId = Incoming("5550288");
+                Assert.True(fixture.WaitFor(() => "IncomingRinging" == Status(callId)));
+                Assert.Equal(windows, fixture.Host.Application.Inspectors.Count);
+            }
+            finally
+            {
+                fixture.AddIn.Controller.SettingsManager.SetData("PopupUnsavedContact", string.Empty);
+                fixture.Server.Execute("hangup " + callId);
+                fixture.WaitFor(() => null == Status(callId));
+            }
+        }
+
+        /// <summary>
         /// I3: Answer and Hang up in the contact window reach the server for this call; the
         /// answered call leaves the window open; closing it releases its tabs.
         /// </summary>

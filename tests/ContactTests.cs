@@ -71,9 +71,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
 
                 int mark = fixture.Mark();
                 fixture.Host.MenuItem(menu.FindIndex(line => line.Contains("tag=\"2001\"")) + 1);
-                Assert.True(fixture.WaitForServer(mark, "2001"));
+                Assert.True(fixture.WaitForServer(mark, "MakeCall") && fixture.WaitForServer(mark, "number=2001"));
                 Assert.Contains("2001", fixture.Host.Items("CallComboBox"));
-                fixture.Host.Click("HangUp");
+                fixture.Server.Execute("hangup");
             }
             finally
             {
@@ -124,8 +124,55 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
 
         #endregion
 
-        #region Rules
+        #region Helpers
 
+        /// <summary>
+        /// The tags of the current window's contact menu.
+        /// </summary>
+        private string[] MenuTags()
+        {
+            return fixture.Host.Menu("Contact").Select(line => line.Split(new[] { "tag=\"" }, StringSplitOptions.None)[1].Split('"')[0]).ToArray();
+        }
+
+        /// <summary>
+        /// The CA server asks the add-in for one number's name; the name it printed.
+        /// </summary>
+        private string AskName(string number)
+        {
+            return AskNames(number);
+        }
+
+        /// <summary>
+        /// The CA server asks for the numbers' names (one query per number, or one list query); the
+        /// names it printed, as "number=name;..." for a list.
+        /// </summary>
+        private string AskNames(params string[] numbers)
+        {
+            int mark = fixture.Mark();
+            fixture.Server.Execute((numbers.Length == 1 ? "name " : "names ") + string.Join(" ", numbers));
+            Dictionary<string, string> names = new Dictionary<string, string>();
+            Assert.True(fixture.WaitFor(() =>
+            {
+                // Complete lines "name <number> = <name>" printed since the mark.
+                string[] lines = fixture.ServerOutput.Substring(mark).Split('\n');
+                foreach (string line in lines.Take(lines.Length - 1).Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("name ")))
+                {
+                    string[] parts = line.Substring(5).Split(new[] { " = " }, 2, StringSplitOptions.None);
+                    names[parts[0]] = parts[1];
+                }
+                return numbers.All(names.ContainsKey);
+            }));
+            return numbers.Length == 1 ? names[numbers[0]] : string.Join(";", numbers.Select(n => n + "=" + names[n]));
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The rules the contact jobs rest on: number matching, entry-id changes, the 5000 cap, the menu XML.
+    /// </summary>
+    public class ContactRuleTests
+    {
         [Theory]
         [InlineData("03-1234-5678", true)]
         [InlineData("(03) 1234 5678", true)]
@@ -182,34 +229,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             Assert.Equal("0451234", XElement.Parse(callerMenu.ShowEmailContextMenu(0, 0)).Descendants().Single(e => e.Name.LocalName == "button").Attribute("tag").Value);
         }
 
-        #endregion
-
-        #region Helpers
-
-        /// <summary>
-        /// The tags of the current window's contact menu.
-        /// </summary>
-        private string[] MenuTags()
-        {
-            return fixture.Host.Menu("Contact").Select(line => line.Split(new[] { "tag=\"" }, StringSplitOptions.None)[1].Split('"')[0]).ToArray();
-        }
-
-        /// <summary>
-        /// The CA server asks the add-in for one number's name; the answer it printed.
-        /// </summary>
-        private string AskName(string number)
-        {
-            throw new NotImplementedException();
-        }
-
-        /// <summary>
-        /// The CA server asks for several numbers' names; the answer it printed as number=name;...
-        /// </summary>
-        private string AskNames(params string[] numbers)
-        {
-            throw new NotImplementedException();
-        }
-
         private static OutlookContactInfo Contact(string entryId, string name, string business)
         {
             return new OutlookContactInfo { EntryId = entryId, Name = name, PhoneBusiness = business, Saved = true };
@@ -254,7 +273,5 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             public override void AddExplorer(object wrappedExplorer) { }
             public override void RemoveExplorer(Guid wrappedExplorerGuid) { }
         }
-
-        #endregion
     }
 }

@@ -21,7 +21,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             // The main window's tab is shown and lists every control the tab registers.
             var controls = fixture.Host.ListControls();
             Assert.StartsWith("tab [Lorvolin PBX] label=\"Lorvolin PBX\" visible=True", controls[0]);
-            Assert.Equal(11, controls.Count);
+            Assert.Equal(12, controls.Count);
 
             fixture.Host.Open(fixture.Host.Store.VoiceMail);
             try

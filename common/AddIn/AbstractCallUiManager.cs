@@ -208,7 +208,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
             Outlook.ItemEvents_10_Event itemEvents = (null != callUi) ? callUi.ContactItem as Outlook.ItemEvents_10_Event : null;
             if (null != itemEvents)
             {
-                //itemEvents.Open += new Outlook.ItemEvents_10_OpenEventHandler(callUi.ContactItem_Open);
+                itemEvents.Open += new Outlook.ItemEvents_10_OpenEventHandler(callUi.ContactItem_Open);
                 itemEvents.Close += new Outlook.ItemEvents_10_CloseEventHandler(callUi.ContactItem_Close);
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

@@ -31,6 +31,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         private readonly Lorvolin.CA.OutlookIntegration2010.ThisAddIn thisAddIn;
 
+        /// <summary>
+        /// Set when Deinitialize starts: server notifications still queued for the UI thread are
+        /// dropped, as the ribbon items are gone by then.
+        /// </summary>
+        private volatile bool deinitialized;
+
         #endregion
 
         #region Constructor
@@ -105,6 +111,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         public void Deinitialize()
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            deinitialized = true;
             try
             {
                 if (null != DataConnectorManager.Instance.Service)
@@ -129,7 +136,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         /// <summary>
         /// Runs the action on the UI thread: posted when called from another thread, at once
-        /// otherwise. Its failure is logged.
+        /// otherwise. Its failure is logged; after Deinitialize it does not run.
         /// </summary>
         internal void InvokeOnUIThread(MethodInvoker action)
         {
@@ -137,7 +144,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
             {
                 try
                 {
-                    action();
+                    if (!deinitialized)
+                    {
+                        action();
+                    }
                 }
                 catch (Exception e)
                 {

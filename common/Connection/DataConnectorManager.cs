@@ -19,6 +19,11 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         private static readonly DataConnectorManager instance = new DataConnectorManager();
 
+        /// <summary>
+        /// How long a closing channel may wait for the server's end of the session.
+        /// </summary>
+        private static readonly TimeSpan CloseTimeout = TimeSpan.FromSeconds(10);
+
         private readonly object lockObject = new object();
 
         private DuplexChannelFactory<ICAService> channelFactory;
@@ -148,35 +153,49 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         #region Private Methods
 
+        /// <summary>
+        /// Drops the channel at once and closes it in the background: requests already sent are
+        /// delivered first, and the caller does not wait for the server's end of the session
+        /// (Mono's net.tcp channel waits for it until the close timeout).
+        /// </summary>
         private void CloseChannel()
         {
             ICommunicationObject channel = service as ICommunicationObject;
+            ChannelFactory factory = channelFactory;
             service = null;
+            channelFactory = null;
             if (null != channel)
             {
                 channel.Faulted -= new EventHandler(Channel_Faulted);
                 try
                 {
-                    channel.Close();
+                    channel.BeginClose(CloseTimeout, result => EndCloseChannel(channel, factory, result), null);
                 }
                 catch (Exception e)
                 {
                     ErrorLog.Instance.Warning(MethodBase.GetCurrentMethod(), e.Message, e);
                     channel.Abort();
+                    factory.Abort();
                 }
             }
-            if (null != channelFactory)
+            else if (null != factory)
             {
-                try
-                {
-                    channelFactory.Close();
-                }
-                catch (Exception e)
-                {
-                    ErrorLog.Instance.Warning(MethodBase.GetCurrentMethod(), e.Message, e);
-                    channelFactory.Abort();
-                }
-                channelFactory = null;
+                factory.Abort();
+            }
+        }
+
+        private static void EndCloseChannel(ICommunicationObject channel, ChannelFactory factory, IAsyncResult result)
+        {
+            try
+            {
+                channel.EndClose(result);
+                factory.Close();
+            }
+            catch (Exception e)
+            {
+                DebugLog.Instance.Warning(MethodBase.GetCurrentMethod(), e.Message);
+                channel.Abort();
+                factory.Abort();
             }
         }
 

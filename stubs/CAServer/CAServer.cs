@@ -46,7 +46,10 @@ namespace Lorvolin.CA.CAServerStandIn
         private readonly string address;
         private readonly TextWriter output;
         private readonly object lockObject = new object();
-        private readonly List<ICAServiceCallback> clients = new List<ICAServiceCallback>();
+        /// <summary>
+        /// Logged-in clients by session id.
+        /// </summary>
+        private readonly Dictionary<string, ICAServiceCallback> clients = new Dictionary<string, ICAServiceCallback>();
         private readonly List<Call> calls = new List<Call>();
         private readonly List<string> parkedNumbers = new List<string>();
         private readonly List<string> history = new List<string>();
@@ -194,13 +197,11 @@ namespace Lorvolin.CA.CAServerStandIn
         public void Login(string userName)
         {
             ICAServiceCallback client = OperationContext.Current.GetCallbackChannel<ICAServiceCallback>();
+            string sessionId = OperationContext.Current.SessionId;
             lock (lockObject)
             {
                 Print("request Login " + userName);
-                if (!clients.Contains(client))
-                {
-                    clients.Add(client);
-                }
+                clients[sessionId] = client;
                 // The licence is always refused: no licensed feature.
                 Print("Log In " + userName + " (licence: none)");
                 Send(client, c => c.LoginStatusChanged("Log In", new List<string>()));
@@ -215,11 +216,12 @@ namespace Lorvolin.CA.CAServerStandIn
         public void Logout()
         {
             ICAServiceCallback client = OperationContext.Current.GetCallbackChannel<ICAServiceCallback>();
+            string sessionId = OperationContext.Current.SessionId;
             lock (lockObject)
             {
                 Print("request Logout");
                 Send(client, c => c.LoginStatusChanged("Log Out", new List<string>()));
-                clients.Remove(client);
+                clients.Remove(sessionId);
             }
         }
 
@@ -498,7 +500,7 @@ namespace Lorvolin.CA.CAServerStandIn
 
         private void SendToClients(Action<ICAServiceCallback> send)
         {
-            foreach (ICAServiceCallback client in clients.ToList())
+            foreach (ICAServiceCallback client in clients.Values.ToList())
             {
                 Send(client, send);
             }
@@ -516,7 +518,10 @@ namespace Lorvolin.CA.CAServerStandIn
             catch (Exception e)
             {
                 Print("client dropped: " + e.Message);
-                clients.Remove(client);
+                foreach (string sessionId in clients.Where(pair => pair.Value == client).Select(pair => pair.Key).ToList())
+                {
+                    clients.Remove(sessionId);
+                }
             }
         }
 

@@ -159,7 +159,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         private string[] Colleagues(CustomTaskPane pane)
         {
             return fixture.Host.Ui(() => ((ListView)pane.Control.Controls[0]).Items.Cast<ListViewItem>()
-                .Select(item => item.Text + " " + item.SubItems[1].Text).ToArray());
+                .Select(item => item.Name + " " + item.SubItems[1].Text).ToArray());
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
         private ThisAddIn thisAddIn;
 
         /// <summary>
-        /// One item per colleague: the name, and the presence state as its sub item
+        /// One item per colleague (Name is the colleague), with the presence state as its sub item
         /// </summary>
         private ListView presenceListView;
 
@@ -66,6 +66,9 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
             }
             presenceListView.View = view;
 
+            // The item texts depend on the view.
+            UpdatePresenceList();
+
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
@@ -84,7 +87,6 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
             presenceListView.HeaderStyle = ColumnHeaderStyle.None;
             presenceListView.FullRowSelect = true;
             presenceListView.MultiSelect = false;
-            presenceListView.ShowItemToolTips = true;
             presenceListView.Sorting = SortOrder.Ascending;
             presenceListView.Columns.Add(string.Empty, 140);
             presenceListView.Columns.Add(string.Empty, 100);
@@ -125,10 +127,13 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
                 presenceListView.Items.Clear();
                 foreach (KeyValuePair<string, string> colleague in thisAddIn.Controller.AccountManager.ColleaguePresence)
                 {
-                    ListViewItem item = new ListViewItem(colleague.Key);
+                    // The details view shows the state in its own column, the other views after
+                    // the name.
+                    ListViewItem item = new ListViewItem(presenceListView.View == View.Details
+                        ? colleague.Key
+                        : string.Format("{0} ({1})", colleague.Key, colleague.Value));
+                    item.Name = colleague.Key;
                     item.SubItems.Add(colleague.Value);
-                    // The views without columns show the state as the item's tool tip.
-                    item.ToolTipText = colleague.Value;
                     presenceListView.Items.Add(item);
                 }
                 presenceListView.EndUpdate();
@@ -140,6 +145,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.PresencePanel
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
+
+        #endregion
+
+        #region Dispose
 
         /// <summary>
         /// Stops following the colleagues' changes

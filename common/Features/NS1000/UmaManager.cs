@@ -1,4 +1,4 @@
-using System.IO;
+using System.Linq;
 using System.Reflection;
 using Lorvolin.CA.OutlookIntegrationCommon.Connection;
 using Lorvolin.LoggerIF;
@@ -17,7 +17,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000
         public void CallUma(string filePath)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
-            DataConnectorManager.Instance.CallConnector.PlayVoiceMessage(Path.GetFileName(filePath));
+            DataConnectorManager.Instance.CallConnector.PlayVoiceMessage(FileName(filePath));
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
@@ -28,7 +28,16 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
-            return Path.GetFileName(fileName);
+            return FileName(fileName);
+        }
+
+        /// <summary>
+        /// The file name part of a path, whichever separator it uses (the add-in builds Windows
+        /// paths, also where '\' is no separator).
+        /// </summary>
+        private static string FileName(string path)
+        {
+            return (path ?? string.Empty).Split('\\', '/').Last();
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
     public class AddInFixture : IDisposable
     {
         private readonly StringWriter output = new StringWriter();
+        private readonly TextWriter writer;
 
         public AddInFixture()
         {
@@ -27,7 +28,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             {
                 Directory.Delete(settingsFolder, true);
             }
-            Server = new caserver::Lorvolin.CA.CAServerStandIn.CAServer(ConfigurationManager.AppSettings["CAServerAddress"], TextWriter.Synchronized(output));
+            writer = TextWriter.Synchronized(output);
+            Server = new caserver::Lorvolin.CA.CAServerStandIn.CAServer(ConfigurationManager.AppSettings["CAServerAddress"], writer);
             Server.Start();
             Host = new OutlookHost();
             Host.Start();
@@ -48,7 +50,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         /// </summary>
         public string ServerOutput
         {
-            get { lock (output) { return output.ToString(); } }
+            get { lock (writer) { return output.ToString(); } }
         }
 
         /// <summary>

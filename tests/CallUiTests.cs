@@ -50,6 +50,22 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
+        /// I1: a call the server renames keeps its window; ending unanswered under the new id closes it.
+        /// </summary>
+        [Fact]
+        public void RenamedIncomingCallKeepsItsWindow()
+        {
+            string callId = Incoming("2003");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
+            Assert.NotNull(window);
+            string newCallId = Regex.Match(fixture.Server.Execute("renumber " + callId), @"is now call (\d+)").Groups[1].Value;
+            Assert.True(fixture.WaitFor(() => "IncomingRinging" == Status(newCallId)));
+
+            fixture.Server.Execute("hangup " + newCallId);
+            Assert.True(fixture.WaitFor(() => !window.IsOpen));
+        }
+
+        /// <summary>
         /// I1: an unknown number opens a new unsaved contact holding it.
         /// </summary>
         [Fact]

@@ -35,6 +35,11 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
         /// </summary>
         private readonly List<string> answeredCalls = new List<string>();
 
+        /// <summary>
+        /// Live calls handed to the call UI (incoming calls).
+        /// </summary>
+        private readonly List<string> callUiCalls = new List<string>();
+
         #endregion
 
         #region Constructor
@@ -263,6 +268,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             string callId = callControlInfo.CallId;
             string previousCallId = callControlInfo.PreviousCallId;
+            bool renamedCallUi = false;
             if (callControlInfo.IsCallIdChanged && !string.IsNullOrEmpty(previousCallId) && CallList.Contains(previousCallId))
             {
                 // The server renamed the call: it keeps its place and its answered mark.
@@ -272,6 +278,8 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
                 {
                     answeredCalls.Add(callId);
                 }
+                // The call UI finds a renamed call by its former id and takes the new one.
+                renamedCallUi = callUiCalls.Remove(previousCallId);
                 CallList[callId] = callControlInfo;
             }
 
@@ -279,6 +287,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
             if (callControlInfo.CallStatus == Idle)
             {
                 bool callAnswered = answeredCalls.Remove(callId);
+                callUiCalls.Remove(callId);
                 CallList.Remove(callId);
                 callOrder.Remove(callId);
                 RaiseCallControlCommandReceived(callControlInfo);
@@ -300,8 +309,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
                     answeredCalls.Add(callId);
                 }
                 RaiseCallControlCommandReceived(callControlInfo);
-                if (!known && callControlInfo.CallStatus == "IncomingRinging" && null != thisAddIn && null != thisAddIn.CallUiManager)
+                if (((!known && callControlInfo.CallStatus == "IncomingRinging") || renamedCallUi) && null != thisAddIn && null != thisAddIn.CallUiManager)
                 {
+                    if (!callUiCalls.Contains(callId))
+                    {
+                        callUiCalls.Add(callId);
+                    }
                     thisAddIn.CallUiManager.InitializeCallUi(callControlInfo);
                 }
             }

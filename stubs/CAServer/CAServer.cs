@@ -132,6 +132,9 @@ namespace Lorvolin.CA.CAServerStandIn
                         case "hangup":
                             FarEndHangsUp(argument);
                             break;
+                        case "renumber":
+                            Renumber(argument);
+                            break;
                         case "presence":
                             if (words.Length < 3)
                             {
@@ -380,6 +383,25 @@ namespace Lorvolin.CA.CAServerStandIn
         }
 
         /// <summary>
+        /// The system gives a call a new id (the given call, else the newest one), as a transfer
+        /// between lines does; the update names the former id.
+        /// </summary>
+        private void Renumber(string callId)
+        {
+            Call call = calls.LastOrDefault(c => string.IsNullOrEmpty(callId) || c.Id == callId);
+            if (null == call)
+            {
+                Print("no call " + callId);
+                return;
+            }
+            string previousCallId = call.Id;
+            lastCallId++;
+            call.Id = lastCallId.ToString();
+            Print("call " + previousCallId + " is now call " + call.Id);
+            SendCall(call, previousCallId);
+        }
+
+        /// <summary>
         /// Changes a call's status and sends it; an Idle call leaves the table for the history.
         /// </summary>
         private void SetStatus(Call call, string status)
@@ -398,7 +420,7 @@ namespace Lorvolin.CA.CAServerStandIn
             SendCall(call);
         }
 
-        private void SendCall(Call call)
+        private void SendCall(Call call, string previousCallId = null)
         {
             Print(string.Format("call {0} {1} {2}{3}", call.Id, call.Status, call.Number, call.Recording ? " recording" : string.Empty));
             CallControlInfo info = new CallControlInfo
@@ -406,6 +428,8 @@ namespace Lorvolin.CA.CAServerStandIn
                 CallId = call.Id,
                 CallStatus = call.Status,
                 CallerNumber = call.Number,
+                IsCallIdChanged = null != previousCallId,
+                PreviousCallId = previousCallId,
                 CallControlButton = Buttons(call)
             };
             SendToClients(client => client.CallStateChanged(info));
@@ -490,6 +514,7 @@ namespace Lorvolin.CA.CAServerStandIn
             Print("incoming <number>            a call from <number> rings at the user");
             Print("answer [callId]              the far end answers an outgoing call");
             Print("hangup [callId]              the far end hangs up");
+            Print("renumber [callId]            the system gives the call a new id");
             Print("presence <colleague> <state> a colleague's presence changes");
             Print("language <en|ja>             the language changes");
             Print("name <number>                asks the add-in for the contact name");

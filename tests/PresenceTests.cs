@@ -31,22 +31,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [Fact]
         public void CallStatusMenuListsLiveCallAndOpensItsContact()
         {
-            fixture.Server.Execute("incoming 2001");
+            fixture.Host.Type("CallComboBox", "2001");
             try
             {
-                Assert.True(fixture.WaitFor(() => fixture.Host.Window is OutlookInspector));
-                fixture.Host.Close();
-
                 var menu = fixture.Host.Menu("CallStatus");
-                Assert.Single(menu);
+                Assert.True(fixture.WaitFor(() => (menu = fixture.Host.Menu("CallStatus")).Count == 1));
                 Assert.Contains("\"2001 (Alice Anders)\"", menu[0]);
                 Assert.Contains("image=CallControlButtonGetRingingMenuItemImage action=CallControlButtonMenuItemClicked", menu[0]);
 
+                // The dialed call has no window yet: the click opens the contact of its number.
                 fixture.Host.MenuItem(1);
                 Assert.Same(fixture.Host.Store.Alice, fixture.Host.Ui(() => ((OutlookInspector)fixture.Host.Window).CurrentItem));
 
-                string callId = fixture.Host.Ui(() => fixture.AddIn.Controller.CallManager.CallList.Keys.Cast<string>().Single());
-                fixture.Host.Ui(() => fixture.AddIn.Controller.CallManager.AnswerCall(callId));
+                fixture.Server.Execute("answer");
                 fixture.Host.Main();
                 Assert.True(fixture.WaitFor(() => fixture.Host.Menu("CallStatus").Single().Contains("image=CallControlButtonGetConnectedMenuItemImage")));
             }

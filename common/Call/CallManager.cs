@@ -205,6 +205,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
             CallControlInfo callControlInfo = string.IsNullOrEmpty(callId) ? null : CallList[callId] as CallControlInfo;
             if (null != callControlInfo && null != thisAddIn && null != thisAddIn.CallUiManager)
             {
+                if (!callUiCalls.Contains(callId))
+                {
+                    // A call without a call UI (a dialed one) gets one with the contact of its number.
+                    callUiCalls.Add(callId);
+                    thisAddIn.CallUiManager.InitializeCallUi(callControlInfo);
+                }
                 thisAddIn.CallUiManager.ShowCallUi(callControlInfo, false);
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

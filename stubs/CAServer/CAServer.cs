@@ -449,9 +449,6 @@ namespace Lorvolin.CA.CAServerStandIn
                 case "IncomingRinging":
                     offered.AddRange(new[] { CallControlButtonType.Answer, CallControlButtonType.Redirect, CallControlButtonType.HangUp });
                     break;
-                case "Recall":
-                    offered.AddRange(new[] { CallControlButtonType.Answer, CallControlButtonType.HangUp });
-                    break;
                 case "Talking":
                     offered.AddRange(new[] { CallControlButtonType.HangUp, CallControlButtonType.Hold, CallControlButtonType.CallPark,
                         CallControlButtonType.Transfer, CallControlButtonType.TransferToVM, CallControlButtonType.WRITE_MEMO,
@@ -460,9 +457,6 @@ namespace Lorvolin.CA.CAServerStandIn
                 case "Hold":
                     offered.AddRange(new[] { CallControlButtonType.Hold, CallControlButtonType.HangUp, CallControlButtonType.Transfer,
                         CallControlButtonType.TransferToVM });
-                    break;
-                case "Conferenced":
-                    offered.AddRange(new[] { CallControlButtonType.HangUp, CallControlButtonType.WRITE_MEMO });
                     break;
             }
             if (call.Status != "Idle")

@@ -256,16 +256,35 @@ namespace Lorvolin.CA.OutlookHostExample
         }
 
         /// <summary>
-        /// Closes the current window; the main window becomes current.
+        /// Closes the current window (a main window only while another is open); the main window becomes current.
         /// </summary>
         public void Close()
         {
             Inspector inspector = Window as Inspector;
+            ExplorerClass explorer = Window as ExplorerClass;
             if (null != inspector)
             {
                 Ui(() => inspector.Close(OlInspectorClose.olDiscard));
             }
+            else if (null != explorer && Application.Explorers.Count > 1)
+            {
+                Ui(() => explorer.Close());
+            }
             Window = Application.ActiveExplorer();
+        }
+
+        /// <summary>
+        /// Opens another main window (Explorers.NewExplorer), which becomes the current window.
+        /// </summary>
+        public void NewWindow()
+        {
+            Window = Ui(() =>
+            {
+                ExplorerClass explorer = Application.NewExplorer();
+                explorer.Activate();
+                return explorer;
+            });
+            Console.WriteLine("[Outlook] main window opened");
         }
 
         /// <summary>

@@ -23,10 +23,8 @@ namespace Lorvolin.CA.OutlookHostExample
             Bob = AddContact(application, "Bob Baker", "bob@example.com", null, "090-2002");
             Carol = AddContact(application, "Carol Clark", "carol@example.com", "2003", null);
 
-            Team = new DistListItemClass(application);
-            Team.DLName = "Team";
-            Team.AddMember(new RecipientClass(application, "Alice Anders", "alice@example.com"));
-            Team.AddMember(new RecipientClass(application, "Dave Dunn", "dave@example.com"));
+            Team = new DistListItemClass(new RecipientClass(application, "Alice Anders", "alice@example.com"),
+                new RecipientClass(application, "Dave Dunn", "dave@example.com"));
             application.ContactsFolder.Add(Team);
 
             PlainMail = NewMail(application, "Alice Anders", "alice@example.com", "Meeting", null);
@@ -46,7 +44,6 @@ namespace Lorvolin.CA.OutlookHostExample
         {
             ContactItemClass contact = application.CreateItem(OlItemType.olContactItem) as ContactItemClass;
             contact.FullName = name;
-            contact.FileAs = name;
             contact.Email1Address = email;
             contact.BusinessTelephoneNumber = business;
             contact.MobileTelephoneNumber = mobile;

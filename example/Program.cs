@@ -13,7 +13,7 @@ namespace Lorvolin.CA.OutlookHostExample
     {
         private const string Help =
             "list | click <tag> | type <tag> <text> | items <tag> | menu <tag> | item <n> | select <item>[ <item>...] |\n" +
-            "open <item> | close | main | add <name> <number> | edit <item> <number> | move <item> | wait <ms> | quit\n" +
+            "open <item> | close | main | window | add <name> <number> | edit <item> <number> | move <item> | wait <ms> | quit\n" +
             "items: alice bob carol team plain voice fax, and contacts added by first name";
 
         public static void Main()
@@ -86,6 +86,9 @@ namespace Lorvolin.CA.OutlookHostExample
                     break;
                 case "main":
                     host.Main();
+                    break;
+                case "window":
+                    host.NewWindow();
                     break;
                 case "add":
                     string[] contact = words[2].Split(' ');

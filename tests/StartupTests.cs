@@ -33,5 +33,27 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 fixture.Host.Close();
             }
         }
+
+        [Fact]
+        public void SecondMainWindowGetsItsTabAndClosingReleasesIt()
+        {
+            System.Reflection.FieldInfo field = typeof(Ribbon.RibbonItemsManager).GetField("wrappedExplorerCollection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Func<int> tabs = () => fixture.Host.Ui(() => ((System.Collections.IDictionary)field.GetValue(fixture.AddIn.RibbonItemsManager)).Count);
+            int before = tabs();
+            fixture.Host.NewWindow();
+            object second = fixture.Host.Window;
+            try
+            {
+                Assert.Equal(before + 1, tabs());
+                // The window's own tab answers the label callbacks; without one they would be empty.
+                Assert.Contains(fixture.Host.ListControls(), line => line.Contains("[HangUp]") && !line.Contains("label=\"\""));
+            }
+            finally
+            {
+                fixture.Host.Close();
+            }
+            Assert.Equal(before, tabs());
+            Assert.NotSame(second, fixture.Host.Window);
+        }
     }
 }

@@ -8,13 +8,7 @@ namespace Microsoft.Office.Core
 {
     public enum MsoBarPosition
     {
-        msoBarLeft = 0,
-        msoBarTop = 1,
-        msoBarRight = 2,
-        msoBarBottom = 3,
-        msoBarFloating = 4,
-        msoBarPopup = 5,
-        msoBarMenuBar = 6
+        msoBarTop = 1
     }
 
     public enum MsoCTPDockPosition
@@ -36,7 +30,6 @@ namespace Microsoft.Office.Core
     public interface IRibbonUI
     {
         void Invalidate();
-        void InvalidateControl(string ControlID);
     }
 
     public interface IRibbonControl
@@ -47,40 +40,13 @@ namespace Microsoft.Office.Core
     }
 
     /// <summary>
-    /// Host side of the ribbon: Invalidate only marks the ribbon for re-reading (Office re-reads the
-    /// callbacks later and never calls back from inside Invalidate). The host clears the flag after
-    /// it has re-read.
+    /// Host side of the ribbon: Invalidate does nothing here (Office re-reads the callbacks later and
+    /// never calls back from inside Invalidate; the host re-reads them on each action).
     /// </summary>
     public class RibbonUIClass : IRibbonUI
     {
-        private readonly List<string> invalidatedControls = new List<string>();
-
-        /// <summary>True once Invalidate or InvalidateControl was called; the host resets it.</summary>
-        public bool Invalidated { get; set; }
-
-        /// <summary>Number of Invalidate() calls so far.</summary>
-        public int InvalidateCount { get; private set; }
-
-        /// <summary>Number of InvalidateControl() calls so far.</summary>
-        public int InvalidateControlCount { get; private set; }
-
-        /// <summary>ControlIDs passed to InvalidateControl, in call order.</summary>
-        public IList<string> InvalidatedControls
-        {
-            get { return invalidatedControls.AsReadOnly(); }
-        }
-
         public void Invalidate()
         {
-            InvalidateCount++;
-            Invalidated = true;
-        }
-
-        public void InvalidateControl(string ControlID)
-        {
-            InvalidateControlCount++;
-            invalidatedControls.Add(ControlID);
-            Invalidated = true;
         }
     }
 
@@ -121,24 +87,10 @@ namespace Microsoft.Office.Core
         private readonly List<CommandBarClass> bars = new List<CommandBarClass>();
         private readonly object sync = new object();
 
-        public int Count
-        {
-            get { lock (sync) { return bars.Count; } }
-        }
-
         public CommandBar Add(object Name, object Position, object MenuBar, object Temporary)
         {
-            MsoBarPosition position = MsoBarPosition.msoBarTop;
-            if (Position is MsoBarPosition)
-            {
-                position = (MsoBarPosition)Position;
-            }
-            else if (Position is int)
-            {
-                position = (MsoBarPosition)(int)Position;
-            }
             int id = System.Threading.Interlocked.Increment(ref lastId);
-            CommandBarClass bar = new CommandBarClass(this, id, Name == null ? string.Empty : Name.ToString(), position);
+            CommandBarClass bar = new CommandBarClass(this, id, Name == null ? string.Empty : Name.ToString());
             lock (sync)
             {
                 bars.Add(bar);
@@ -167,17 +119,15 @@ namespace Microsoft.Office.Core
     {
         private readonly CommandBarsClass owner;
 
-        internal CommandBarClass(CommandBarsClass owner, int id, string name, MsoBarPosition position)
+        internal CommandBarClass(CommandBarsClass owner, int id, string name)
         {
             this.owner = owner;
             Id = id;
             Name = name;
-            Position = position;
         }
 
         public int Id { get; private set; }
         public string Name { get; private set; }
-        public MsoBarPosition Position { get; private set; }
         public bool Visible { get; set; }
 
         /// <summary>True once Delete() removed the bar from its window.</summary>

@@ -49,8 +49,6 @@ namespace Microsoft.Office.Interop.Outlook
                     return new MailItemClass(this);
                 case OlItemType.olContactItem:
                     return new ContactItemClass(this);
-                case OlItemType.olDistributionListItem:
-                    return new DistListItemClass(this);
                 default:
                     throw new COMException("The stand-in cannot create items of type " + ItemType + ".", unchecked((int)0x80070057));
             }
@@ -122,7 +120,7 @@ namespace Microsoft.Office.Interop.Outlook
         {
             this.application = application;
             StoreID = Guid.NewGuid().ToString("N").ToUpperInvariant();
-            ContactsFolder = new FolderClass(application, "Contacts", StoreID);
+            ContactsFolder = new FolderClass(StoreID);
         }
 
         /// <summary>Host helper: the id of the one store of this session.</summary>
@@ -176,16 +174,12 @@ namespace Microsoft.Office.Interop.Outlook
         private readonly ItemsClass items;
 
         /// <summary>Host helper: creates a folder (the session creates the Contacts folder itself).</summary>
-        public FolderClass(Application application, string name, string storeId)
+        public FolderClass(string storeId)
         {
-            Application = application;
-            Name = name;
             StoreID = storeId;
             items = new ItemsClass(this);
         }
 
-        public Application Application { get; private set; }
-        public string Name { get; private set; }
         public string StoreID { get; private set; }
 
         /// <summary>The items of the folder (also reachable as MAPIFolder.Items).</summary>
@@ -326,14 +320,6 @@ namespace Microsoft.Office.Interop.Outlook
             get { lock (sync) { return list.Count; } }
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            lock (sync)
-            {
-                return list.ToArray().GetEnumerator();
-            }
-        }
-
         public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
 
         internal void Add(ExplorerClass explorer, bool raise)
@@ -466,11 +452,6 @@ namespace Microsoft.Office.Interop.Outlook
         {
             get { return list[OneBased.Index(Index, list.Count)]; }
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return list.ToArray().GetEnumerator();
-        }
     }
 
     public class InspectorsClass : Inspectors
@@ -525,8 +506,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>Raises the item's Close event; returns true when a handler cancelled.</summary>
         bool RaiseClose();
-
-        void SaveOnClose();
     }
 
     internal static class ItemWindows
@@ -561,14 +540,7 @@ namespace Microsoft.Office.Interop.Outlook
                 inspector.Close(mode);
                 return;
             }
-            if (owner.RaiseClose())
-            {
-                return;
-            }
-            if (mode == OlInspectorClose.olSave)
-            {
-                owner.SaveOnClose();
-            }
+            owner.RaiseClose();
         }
     }
 
@@ -589,11 +561,6 @@ namespace Microsoft.Office.Interop.Outlook
             this.application = application;
             this.owner = owner;
             CurrentItem = item;
-        }
-
-        public Application Application
-        {
-            get { return application; }
         }
 
         public object CurrentItem { get; private set; }
@@ -635,9 +602,8 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         /// <summary>
-        /// Raises the item's Close event (a handler may cancel), saves the item for olSave
-        /// (olDiscard and olPromptForSave leave it unsaved), raises the inspector's Close event and
-        /// removes the window from Inspectors.
+        /// Raises the item's Close event (a handler may cancel), leaves the item unsaved, raises the
+        /// inspector's Close event and removes the window from Inspectors.
         /// </summary>
         public void Close(OlInspectorClose SaveMode)
         {
@@ -648,10 +614,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (owner.RaiseClose())
             {
                 return;
-            }
-            if (SaveMode == OlInspectorClose.olSave)
-            {
-                owner.SaveOnClose();
             }
             Shut();
         }
@@ -730,12 +692,6 @@ namespace Microsoft.Office.Interop.Outlook
             get { return saved; }
         }
 
-        /// <summary>The item's inspector: the open one, or a new one not shown yet (Display shows it).</summary>
-        public Inspector GetInspector
-        {
-            get { return ItemWindows.GetInspector(application, this, this); }
-        }
-
         public string FullName { get { return Get(); } set { Set(value); } }
         public string FileAs { get { return Get(); } set { Set(value); } }
         public string CustomerID { get { return Get(); } set { Set(value); } }
@@ -797,7 +753,7 @@ namespace Microsoft.Office.Interop.Outlook
             ItemWindows.Display(application, this, this);
         }
 
-        /// <summary>Closes the contact's inspector (see InspectorClass.Close); without one, raises Close and saves for olSave.</summary>
+        /// <summary>Closes the contact's inspector (see InspectorClass.Close); without one, raises Close.</summary>
         public void Close(OlInspectorClose SaveMode)
         {
             ItemWindows.Close(this, SaveMode);
@@ -841,11 +797,6 @@ namespace Microsoft.Office.Interop.Outlook
             return cancel;
         }
 
-        void IWindowedItem.SaveOnClose()
-        {
-            Save();
-        }
-
         private string Get([CallerMemberName] string name = null)
         {
             lock (values)
@@ -870,19 +821,16 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    /// <summary>A distribution list (contact group): a name and its members, 1-based.</summary>
+    /// <summary>A distribution list (contact group): its members, 1-based.</summary>
     public class DistListItemClass : DistListItem
     {
-        private readonly List<Recipient> members = new List<Recipient>();
+        private readonly List<Recipient> members;
 
-        public DistListItemClass(Application application)
+        /// <summary>Host helper: a list with these members.</summary>
+        public DistListItemClass(params Recipient[] members)
         {
-            Application = application;
-            DLName = string.Empty;
+            this.members = new List<Recipient>(members);
         }
-
-        public Application Application { get; private set; }
-        public string DLName { get; set; }
 
         public int MemberCount
         {
@@ -892,15 +840,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Recipient GetMember(int Index)
         {
             return members[OneBased.Index(Index, members.Count)];
-        }
-
-        public void AddMember(Recipient Recipient)
-        {
-            if (Recipient == null)
-            {
-                throw new ArgumentNullException("Recipient");
-            }
-            members.Add(Recipient);
         }
     }
 
@@ -924,7 +863,6 @@ namespace Microsoft.Office.Interop.Outlook
             Attachments = new AttachmentsClass();
             PropertyAccessor = new PropertyAccessorClass();
             Subject = string.Empty;
-            Body = string.Empty;
             SenderName = string.Empty;
             SenderEmailAddress = string.Empty;
             SenderEmailType = string.Empty;
@@ -960,10 +898,6 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>"SMTP" or "EX" as in Outlook.</summary>
         public string SenderEmailType { get; set; }
         public string Subject { get; set; }
-        public string Body { get; set; }
-
-        /// <summary>Host helper: true after a Close(olSave).</summary>
-        public bool Saved { get; private set; }
 
         /// <summary>The addresses of the olTo recipients, joined by "; ".</summary>
         public string To
@@ -996,11 +930,6 @@ namespace Microsoft.Office.Interop.Outlook
             ItemWindows.Display(application, this, this);
         }
 
-        public void Close(OlInspectorClose SaveMode)
-        {
-            ItemWindows.Close(this, SaveMode);
-        }
-
         InspectorClass IWindowedItem.Window
         {
             get { return window; }
@@ -1020,11 +949,6 @@ namespace Microsoft.Office.Interop.Outlook
             EventSink.Raise(close, "MailItem.Close", h => h(ref cancel));
             return cancel;
         }
-
-        void IWindowedItem.SaveOnClose()
-        {
-            Saved = true;
-        }
     }
 
     /// <summary>The recipients of a mail, 1-based.</summary>
@@ -1043,12 +967,6 @@ namespace Microsoft.Office.Interop.Outlook
             get { return list.Count; }
         }
 
-        /// <summary>Host helper: the recipient at a 1-based index.</summary>
-        public RecipientClass this[int index]
-        {
-            get { return list[OneBased.Index(index, list.Count)]; }
-        }
-
         /// <summary>Adds a recipient (name and address both set to Name, Type olTo).</summary>
         public RecipientClass Add(string Name)
         {
@@ -1060,7 +978,7 @@ namespace Microsoft.Office.Interop.Outlook
             return Add(Name);
         }
 
-        /// <summary>Host helper: adds a prepared recipient (e.g. a distribution list).</summary>
+        /// <summary>Host helper: adds a prepared recipient.</summary>
         public RecipientClass Add(RecipientClass recipient)
         {
             if (recipient == null)
@@ -1104,12 +1022,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public Application Application { get; private set; }
 
-        public string Name
-        {
-            get { return AddressEntry.Name; }
-            set { AddressEntry.Name = value; }
-        }
-
         public string Address
         {
             get { return AddressEntry.Address; }
@@ -1123,18 +1035,14 @@ namespace Microsoft.Office.Interop.Outlook
             get { return AddressEntry; }
         }
 
-        /// <summary>olUser by default; a host sets olDistList (and AddressEntry.Members) for a list.</summary>
+        /// <summary>olUser by default.</summary>
         public OlDisplayType DisplayType { get; set; }
 
         /// <summary>An OlMailRecipientType value; olTo by default.</summary>
         public int Type { get; set; }
 
-        /// <summary>Host helper: true after Resolve().</summary>
-        public bool Resolved { get; private set; }
-
         public bool Resolve()
         {
-            Resolved = true;
             return true;
         }
     }
@@ -1162,52 +1070,16 @@ namespace Microsoft.Office.Interop.Outlook
         public string Type { get; set; }
         public OlAddressEntryUserType AddressEntryUserType { get; set; }
 
-        /// <summary>The members of a distribution list; null for anything else.</summary>
-        public AddressEntriesClass Members { get; set; }
-
-        AddressEntries AddressEntry.Members
+        /// <summary>The members of a distribution list; null (the stand-in has no address-book lists).</summary>
+        public AddressEntries Members
         {
-            get { return Members; }
-        }
-    }
-
-    public class AddressEntriesClass : AddressEntries
-    {
-        private readonly List<AddressEntry> list = new List<AddressEntry>();
-
-        public AddressEntriesClass(params AddressEntry[] entries)
-        {
-            if (entries != null)
-            {
-                list.AddRange(entries);
-            }
-        }
-
-        public int Count
-        {
-            get { return list.Count; }
-        }
-
-        /// <summary>Host helper.</summary>
-        public void Add(AddressEntry entry)
-        {
-            list.Add(entry);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return list.ToArray().GetEnumerator();
+            get { return null; }
         }
     }
 
     public class AttachmentsClass : Attachments
     {
         private readonly List<AttachmentClass> list = new List<AttachmentClass>();
-
-        public int Count
-        {
-            get { return list.Count; }
-        }
 
         /// <summary>Host helper.</summary>
         public AttachmentClass Add(AttachmentClass attachment)
@@ -1245,11 +1117,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string FileName { get; private set; }
 
-        public int Size
-        {
-            get { return data.Length; }
-        }
-
         public void SaveAsFile(string Path)
         {
             File.WriteAllBytes(Path, data);
@@ -1263,16 +1130,6 @@ namespace Microsoft.Office.Interop.Outlook
         public const string TransportMessageHeaders = "http://schemas.microsoft.com/mapi/proptag/0x007D001E";
 
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-
-        public PropertyAccessorClass()
-        {
-        }
-
-        /// <summary>Host helper: an accessor whose transport headers are the given text.</summary>
-        public PropertyAccessorClass(string transportHeaders)
-        {
-            SetTransportHeaders(transportHeaders);
-        }
 
         /// <summary>The stored value; throws as Outlook does when the property is not there.</summary>
         public object GetProperty(string SchemaName)

@@ -11,8 +11,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlItemType
     {
         olMailItem = 0,
-        olContactItem = 2,
-        olDistributionListItem = 7
+        olContactItem = 2
     }
 
     public enum OlDefaultFolders
@@ -22,14 +21,11 @@ namespace Microsoft.Office.Interop.Outlook
 
     public enum OlInspectorClose
     {
-        olSave = 0,
-        olDiscard = 1,
-        olPromptForSave = 2
+        olDiscard = 1
     }
 
     public enum OlMailRecipientType
     {
-        olOriginator = 0,
         olTo = 1,
         olCC = 2,
         olBCC = 3
@@ -44,9 +40,6 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlAddressEntryUserType
     {
         olExchangeUserAddressEntry = 0,
-        olExchangeDistributionListAddressEntry = 1,
-        olOutlookContactAddressEntry = 10,
-        olOutlookDistributionListAddressEntry = 11,
         olSmtpAddressEntry = 30
     }
 
@@ -155,7 +148,7 @@ namespace Microsoft.Office.Interop.Outlook
 
     // ---------------------------------------------------------------- windows
 
-    public interface Explorers : IEnumerable, ExplorersEvents_Event
+    public interface Explorers : ExplorersEvents_Event
     {
         int Count { get; }
     }
@@ -172,7 +165,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
     }
 
-    public interface Selection : IEnumerable
+    public interface Selection
     {
         int Count { get; }
         object this[object Index] { get; }
@@ -188,7 +181,6 @@ namespace Microsoft.Office.Interop.Outlook
         object CurrentItem { get; }
         Microsoft.Office.Core.CommandBars CommandBars { get; }
         void Close(OlInspectorClose SaveMode);
-        void Activate();
     }
 
     public interface Inspector : _Inspector, InspectorEvents_10_Event
@@ -208,10 +200,8 @@ namespace Microsoft.Office.Interop.Outlook
         string SenderEmailType { get; }
         PropertyAccessor PropertyAccessor { get; }
         string Subject { get; set; }
-        string Body { get; set; }
         string To { get; }
         void Display(object Modal);
-        void Close(OlInspectorClose SaveMode);
     }
 
     public interface MailItem : _MailItem, ItemEvents_10_Event
@@ -241,7 +231,6 @@ namespace Microsoft.Office.Interop.Outlook
         string EntryID { get; }
         DateTime CreationTime { get; }
         bool Saved { get; }
-        Inspector GetInspector { get; }
 
         string FullName { get; set; }
         string FileAs { get; set; }
@@ -278,10 +267,8 @@ namespace Microsoft.Office.Interop.Outlook
 
     public interface DistListItem
     {
-        string DLName { get; set; }
         int MemberCount { get; }
         Recipient GetMember(int Index);
-        void AddMember(Recipient Recipient);
     }
 
     // ---------------------------------------------------------------- recipients and address book
@@ -289,7 +276,6 @@ namespace Microsoft.Office.Interop.Outlook
     public interface Recipient
     {
         Application Application { get; }
-        string Name { get; }
         string Address { get; }
         AddressEntry AddressEntry { get; }
         OlDisplayType DisplayType { get; }

@@ -14,8 +14,6 @@ namespace Microsoft.Office.Tools
     public interface CustomTaskPane : IDisposable
     {
         UserControl Control { get; }
-        string Title { get; }
-        object Window { get; }
         bool Visible { get; set; }
         MsoCTPDockPosition DockPosition { get; set; }
         int Width { get; set; }
@@ -26,10 +24,8 @@ namespace Microsoft.Office.Tools
 
     public interface CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
     {
-        CustomTaskPane Add(UserControl control, string title);
         CustomTaskPane Add(UserControl control, string title, object window);
         bool Remove(CustomTaskPane customTaskPane);
-        int Count { get; }
     }
 
     /// <summary>
@@ -49,7 +45,7 @@ namespace Microsoft.Office.Tools
         private int height;
         private Rectangle lastBounds;
 
-        public CustomTaskPaneClass(UserControl control, string title, object window)
+        public CustomTaskPaneClass(UserControl control, string title)
         {
             if (control == null)
             {
@@ -57,25 +53,17 @@ namespace Microsoft.Office.Tools
             }
             Control = control;
             Title = title ?? string.Empty;
-            Window = window;
             width = Math.Max(control.Width, 250);
             height = Math.Max(control.Height, 400);
         }
 
         public UserControl Control { get; private set; }
         public string Title { get; private set; }
-        public object Window { get; private set; }
 
         /// <summary>Host helper: the form showing the pane, or null while it was never shown.</summary>
         public Form Form
         {
             get { return form; }
-        }
-
-        /// <summary>Host helper: true after Dispose().</summary>
-        public bool IsDisposed
-        {
-            get { return disposed; }
         }
 
         public event EventHandler VisibleChanged;
@@ -259,39 +247,10 @@ namespace Microsoft.Office.Tools
     public class CustomTaskPaneCollectionClass : CustomTaskPaneCollection
     {
         private readonly List<CustomTaskPane> panes = new List<CustomTaskPane>();
-        private readonly Func<object> activeWindow;
-
-        /// <param name="activeWindow">Gives the window Add(control, title) attaches to (may be null).</param>
-        public CustomTaskPaneCollectionClass(Func<object> activeWindow)
-        {
-            this.activeWindow = activeWindow;
-        }
-
-        public CustomTaskPaneCollectionClass()
-            : this(null)
-        {
-        }
-
-        public int Count
-        {
-            get { return panes.Count; }
-        }
-
-        /// <summary>Host helper: the pane at a 0-based index.</summary>
-        public CustomTaskPane this[int index]
-        {
-            get { return panes[index]; }
-        }
-
-        /// <summary>Adds a pane for the active window.</summary>
-        public CustomTaskPane Add(UserControl control, string title)
-        {
-            return Add(control, title, activeWindow == null ? null : activeWindow());
-        }
 
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
-            CustomTaskPaneClass pane = new CustomTaskPaneClass(control, title, window);
+            CustomTaskPaneClass pane = new CustomTaskPaneClass(control, title);
             panes.Add(pane);
             return pane;
         }
@@ -365,7 +324,7 @@ namespace Microsoft.Office.Tools.Outlook
                 throw new ArgumentNullException("application");
             }
             Application = application;
-            CustomTaskPanes = new CustomTaskPaneCollectionClass(() => application.ActiveExplorer());
+            CustomTaskPanes = new CustomTaskPaneCollectionClass();
             return CreateRibbonExtensibilityObject();
         }
 

@@ -24,8 +24,10 @@ namespace Lorvolin.CA.OutlookIntegration2010
 
         public ThisAddIn()
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.Startup += new EventHandler(ThisAddIn_Startup);
             this.Shutdown += new EventHandler(ThisAddIn_Shutdown);
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         #region Public Properties
@@ -54,10 +56,12 @@ namespace Lorvolin.CA.OutlookIntegration2010
         /// </summary>
         protected override Microsoft.Office.Core.IRibbonExtensibility CreateRibbonExtensibilityObject()
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (null == ribbonItemsManager)
             {
                 ribbonItemsManager = new RibbonItemsManager();
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
             return ribbonItemsManager;
         }
 

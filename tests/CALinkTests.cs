@@ -368,7 +368,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         public void SettingsSurviveARestart()
         {
             SettingsManager settings = new SettingsManager(folder);
-            Assert.Equal("Right", settings.GetData("Orientation"));
+            Assert.Equal(string.Empty, settings.GetData("Orientation"));
             settings.UpdateTransferNumber("200");
             settings.UpdateTransferNumber("100");
             settings.UpdateTransferNumber("200");

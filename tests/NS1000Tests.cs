@@ -98,7 +98,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         public void SettingsHandsOverTheWebMaintenanceUrl()
         {
             string url = fixture.AddIn.Controller.SettingsManager.GetWebMCUrl;
-            Assert.Equal("http://localhost/", url);
+            Assert.Equal(string.Empty, url);
             Assert.Null(Record.Exception(() => ProcessHelper.Instance.StartDefaultBrowser(url)));
         }
 

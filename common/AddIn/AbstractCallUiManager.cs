@@ -28,6 +28,8 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// </summary>
         private const string PopupUnsavedContactKey = "PopupUnsavedContact";
 
+        private readonly Dictionary<string, CallUi> callUiList = new Dictionary<string, CallUi>();
+
         #endregion
 
         #region Properties
@@ -35,7 +37,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// <summary>
         /// The CallUi of each call, keyed by call id.
         /// </summary>
-        protected Dictionary<string, CallUi> CallUiList { get; } = new Dictionary<string, CallUi>();
+        protected Dictionary<string, CallUi> CallUiList
+        {
+            get { return callUiList; }
+        }
 
         #endregion
 

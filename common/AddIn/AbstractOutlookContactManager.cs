@@ -103,12 +103,15 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// </summary>
         public static List<string> GetPhoneNumbers(IContactContextMenu contact)
         {
-            return new string[]
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            List<string> numbers = new string[]
             {
                 contact.PhoneBusiness, contact.PhoneBusiness2, contact.PhoneCompanyMain, contact.PhonePrimary,
                 contact.PhoneMobile, contact.PhoneHome, contact.PhoneHome2, contact.PhoneAssistant,
                 contact.PhoneCallback, contact.PhoneCar, contact.PhoneISDNNumber, contact.PhoneOther
             }.Where(phone => !string.IsNullOrEmpty(phone)).ToList();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return numbers;
         }
 
         #endregion
@@ -155,10 +158,14 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         protected int TotalOutlookContactItems()
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            int total;
             lock (this.outlookContactItemsLock)
             {
-                return this.outlookContactItems.Count;
+                total = this.outlookContactItems.Count;
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return total;
         }
 
         /// <summary>

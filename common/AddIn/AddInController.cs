@@ -140,6 +140,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// </summary>
         internal void InvokeOnUIThread(MethodInvoker action)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             MethodInvoker logged = () =>
             {
                 try
@@ -170,6 +171,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
             {
                 ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), e.Message, e);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         #endregion

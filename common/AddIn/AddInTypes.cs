@@ -19,7 +19,6 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
     {
         JustSent,
         Contact,
-        Call,
         Ribbon
     }
 

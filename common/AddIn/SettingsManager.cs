@@ -45,16 +45,6 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         private const string WebMCUrlKey = "WebMCUrl";
 
-        /// <summary>
-        /// Values used while the file has none.
-        /// </summary>
-        private static readonly Dictionary<string, string> defaultValues = new Dictionary<string, string>
-        {
-            { "Orientation", "Right" },
-            { "PresenceView", "List" },
-            { WebMCUrlKey, "http://localhost/" }
-        };
-
         private readonly object lockObject = new object();
 
         private readonly string filePath;
@@ -106,10 +96,14 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         public IEnumerable<string> GetTransferNumbers()
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            List<string> numbers;
             lock (lockObject)
             {
-                return transferNumbers.ToList();
+                numbers = transferNumbers.ToList();
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return numbers;
         }
 
         /// <summary>
@@ -129,10 +123,14 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
 
         public IEnumerable<string> GetDialedNumbers()
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            List<string> numbers;
             lock (lockObject)
             {
-                return dialedNumbers.ToList();
+                numbers = dialedNumbers.ToList();
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return numbers;
         }
 
         /// <summary>
@@ -151,19 +149,21 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         }
 
         /// <summary>
-        /// A named value; its default, or empty, when not set.
+        /// A named value; empty when not set.
         /// </summary>
         public string GetData(string key)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+            string value;
             lock (lockObject)
             {
-                string value;
-                if (values.TryGetValue(key, out value) || defaultValues.TryGetValue(key, out value))
+                if (!values.TryGetValue(key, out value))
                 {
-                    return value;
+                    value = string.Empty;
                 }
-                return string.Empty;
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+            return value;
         }
 
         /// <summary>
@@ -171,10 +171,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// </summary>
         public void SetData(string key, string value)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             lock (lockObject)
             {
                 values[key] = value ?? string.Empty;
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>

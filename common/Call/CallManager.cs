@@ -46,9 +46,11 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
 
         public CallManager(AddInController controller, Lorvolin.CA.OutlookIntegration2010.ThisAddIn thisAddIn)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.controller = controller;
             this.thisAddIn = thisAddIn;
             CallList = new Hashtable();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         #endregion
@@ -211,7 +213,10 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Call
                     callUiCalls.Add(callId);
                     thisAddIn.CallUiManager.InitializeCallUi(callControlInfo);
                 }
-                thisAddIn.CallUiManager.ShowCallUi(callControlInfo, false);
+                else
+                {
+                    thisAddIn.CallUiManager.ShowCallUi(callControlInfo, false);
+                }
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }

@@ -34,7 +34,9 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal AccountConnector(DataConnectorManager manager)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.manager = manager;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         public event LoginStatusNotifyEventHandler NotifyLoginStatusChanged;
@@ -68,38 +70,46 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal void OnLoginStatusChanged(string loginStatus, List<string> licensedFeatures)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             LoginStatusNotifyEventHandler handler = NotifyLoginStatusChanged;
             if (null != handler)
             {
                 handler(loginStatus, licensedFeatures);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         internal void OnLanguageChanged(string language)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             LanguageNotifyEventHandler handler = NotifyLanguageChanged;
             if (null != handler)
             {
                 handler(language);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         internal void OnPresenceStatesChanged(List<string> presenceStates, string ownPresenceState)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             PresenceStatesNotifyEventHandler handler = NotifyPresenceStatesChanged;
             if (null != handler)
             {
                 handler(presenceStates, ownPresenceState);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         internal void OnPresenceChanged(string colleague, string presenceState)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             PresenceNotifyEventHandler handler = NotifyPresenceChanged;
             if (null != handler)
             {
                 handler(colleague, presenceState);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }
 }

@@ -15,7 +15,9 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal CallConnector(DataConnectorManager manager)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.manager = manager;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>
@@ -56,11 +58,13 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal void OnCallStateChanged(CallControlInfo callControlInfo)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             CallControlDelegateEventHandler handler = NotifyCallStateChanged;
             if (null != handler)
             {
                 handler(callControlInfo);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }
 }

@@ -129,24 +129,25 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
         /// Sends one request to the server. Not connected or a failed send is logged; the caller
         /// goes on either way.
         /// </summary>
-        internal bool Send(MethodBase caller, Action<ICAService> request)
+        internal void Send(MethodBase caller, Action<ICAService> request)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             ICAService current = service;
             if (null == current)
             {
                 ErrorLog.Instance.Warning(caller, "Not connected to the CA server; request not sent");
-                return false;
+                DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
+                return;
             }
             try
             {
                 request(current);
-                return true;
             }
             catch (Exception e)
             {
                 ErrorLog.Instance.Error(caller, e.Message, e);
-                return false;
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         #endregion
@@ -235,7 +236,9 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal ContactConnector(DataConnectorManager manager)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.manager = manager;
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>
@@ -270,20 +273,24 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Connection
 
         internal void OnGetOutlookContactName(string callerNumber)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             GetOutlookContactNameEventHandler handler = NotifyGetOutlookContactName;
             if (null != handler)
             {
                 handler(callerNumber);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         internal void OnGetOutlookContactNameList(List<string> callerNumbers)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             GetOutlookContactNameListEventHandler handler = NotifyGetOutlookContactNameList;
             if (null != handler)
             {
                 handler(callerNumbers);
             }
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
     }
 }

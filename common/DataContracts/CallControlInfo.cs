@@ -29,10 +29,6 @@ namespace Lorvolin.CA.OutlookIntegrationDataContracts
     [DataContract]
     public class CallControlButtonState
     {
-        public CallControlButtonState()
-        {
-        }
-
         public CallControlButtonState(bool visible, bool enabled)
         {
             Visible = visible;

@@ -12,27 +12,26 @@ namespace Lorvolin.LoggerIF
     public class Logger
     {
         private readonly object lockObject = new object();
-        private readonly string fileName;
-
-        public Logger(string fileName)
-        {
-            this.fileName = fileName;
-        }
+        private readonly string filePath;
 
         /// <summary>
-        /// Full path of the log file; the folder is read from the settings on every write so a
-        /// changed setting takes effect at once.
+        /// Reads the log folder from the settings and creates it.
         /// </summary>
-        public string FilePath
+        public Logger(string fileName)
         {
-            get
+            string folder = ConfigurationManager.AppSettings["LogFolder"];
+            if (string.IsNullOrEmpty(folder))
             {
-                string folder = ConfigurationManager.AppSettings["LogFolder"];
-                if (string.IsNullOrEmpty(folder))
-                {
-                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Lorvolin", "Logs");
-                }
-                return Path.Combine(folder, fileName);
+                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Lorvolin", "Logs");
+            }
+            filePath = Path.Combine(folder, fileName);
+            try
+            {
+                Directory.CreateDirectory(folder);
+            }
+            catch (Exception)
+            {
+                // Logging must never break the caller; Write fails and skips each line.
             }
         }
 
@@ -90,9 +89,7 @@ namespace Lorvolin.LoggerIF
             {
                 lock (lockObject)
                 {
-                    string path = FilePath;
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    File.AppendAllText(path, line);
+                    File.AppendAllText(filePath, line);
                 }
             }
             catch (Exception)

@@ -27,11 +27,13 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Login
 
         public AccountManager(AddInController controller)
         {
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             this.controller = controller;
             LoginStatus = "Log Out";
             PresenceStates = new List<string>();
             PresenceState = string.Empty;
             ColleaguePresence = new Dictionary<string, string>();
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         #endregion

@@ -19,8 +19,6 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.RibbonContact
     {
         #region Fields
 
-        private const string MenuStart = "<menu xmlns=\"http://schemas.microsoft.com/office/2009/07/customui\">";
-        private const string MenuEnd = "</menu>";
         private const string CallAction = "CallRibbonMenuItemClicked";
         private const string CallImage = "ContactButtonGetCallMenuItemImage";
         private const string EmailAction = "EmailRibbonMenuItemClicked";
@@ -128,7 +126,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.RibbonContact
         private static string CreateMenuXml(List<Person> people)
         {
             List<Person> shown = people.Where(person => person.Numbers.Count + person.Addresses.Count > 0).ToList();
-            StringBuilder xml = new StringBuilder(MenuStart);
+            StringBuilder xml = new StringBuilder(RibbonXControls.RibbonXControls.GetRibbonXmlMenuInitialize);
             for (int personIndex = 0; personIndex < shown.Count; personIndex++)
             {
                 Person person = shown[personIndex];
@@ -154,7 +152,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.RibbonContact
                     xml.Append("</menu>");
                 }
             }
-            xml.Append(MenuEnd);
+            xml.Append(RibbonXControls.RibbonXControls.GetRibbonXmlMenuEnd);
             return xml.ToString();
         }
 

@@ -10,6 +10,7 @@ using Lorvolin.CA.OutlookIntegration2010.Properties;
 using Lorvolin.CA.OutlookIntegrationCommon.Call;
 using Lorvolin.CA.OutlookIntegrationCommon.Interface;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
+using Lorvolin.CA.OutlookIntegrationCommon.RibbonXControls;
 using Lorvolin.CA.OutlookIntegrationDataContracts;
 using Lorvolin.LoggerIF;
 
@@ -59,7 +60,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
 
             StringBuilder menu = new StringBuilder();
-            menu.Append("<menu xmlns=\"http://schemas.microsoft.com/office/2009/07/customui\">");
+            menu.Append(RibbonXControls.GetRibbonXmlMenuInitialize);
             try
             {
                 // Hashtable order is arbitrary; the calls are listed by id so the menu is stable.
@@ -90,7 +91,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
             {
                 ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), e.Message, e);
             }
-            menu.Append("</menu>");
+            menu.Append(RibbonXControls.GetRibbonXmlMenuEnd);
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
             return menu.ToString();

@@ -157,8 +157,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
         /// </summary>
         protected override void ConnectEvents()
         {
-            base.ConnectEvents();
-            ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange += new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            try
+            {
+                base.ConnectEvents();
+                ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange += new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+            }
+            catch (System.Exception e)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), e.Message, e);
+            }
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>
@@ -166,8 +177,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
         /// </summary>
         protected override void DisconnectEvents()
         {
-            base.DisconnectEvents();
-            ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange -= new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+            DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
+
+            try
+            {
+                base.DisconnectEvents();
+                ((ExplorerEvents_10_Event)this.WrappedExplorer.Explorer).SelectionChange -= new ExplorerEvents_10_SelectionChangeEventHandler(Explorer_SelectionChange);
+            }
+            catch (System.Exception e)
+            {
+                ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), e.Message, e);
+            }
+
+            DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
         /// <summary>

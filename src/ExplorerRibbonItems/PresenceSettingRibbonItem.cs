@@ -7,6 +7,7 @@ using Lorvolin.CA.OutlookIntegration2010.AddIn;
 using Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonsTab;
 using Lorvolin.CA.OutlookIntegration2010.Properties;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
+using Lorvolin.CA.OutlookIntegrationCommon.RibbonXControls;
 using Lorvolin.LoggerIF;
 using Microsoft.Office.Core;
 using stdole;
@@ -63,7 +64,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
 
             StringBuilder menu = new StringBuilder();
-            menu.Append("<menu xmlns=\"http://schemas.microsoft.com/office/2009/07/customui\">");
+            menu.Append(RibbonXControls.GetRibbonXmlMenuInitialize);
             try
             {
                 foreach (string presenceState in WrappedExplorer.Manager.ThisAddIn.Controller.AccountManager.PresenceStates)
@@ -78,7 +79,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
             {
                 ErrorLog.Instance.Error(MethodBase.GetCurrentMethod(), e.Message, e);
             }
-            menu.Append("</menu>");
+            menu.Append(RibbonXControls.GetRibbonXmlMenuEnd);
 
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
             return menu.ToString();

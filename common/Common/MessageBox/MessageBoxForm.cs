@@ -30,12 +30,12 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common.MessageBox
         /// <summary>
         /// Buttons of the box.
         /// </summary>
-        public enum ButtonType { OK, OKCancel, YesNo }
+        public enum ButtonType { OK }
 
         /// <summary>
         /// Icon of the box.
         /// </summary>
-        public enum IconType { None, Information, Warning, Error, Question }
+        public enum IconType { None, Information }
 
         #endregion
 
@@ -52,18 +52,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common.MessageBox
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             Initialize(title, null, message, iconType);
-            switch (buttonType)
-            {
-                case ButtonType.OKCancel:
-                    AddButtons(new Button[] { CreateButton("OK", DialogResult.OK), CreateButton("Cancel", DialogResult.Cancel) });
-                    break;
-                case ButtonType.YesNo:
-                    AddButtons(new Button[] { CreateButton("Yes", DialogResult.Yes), CreateButton("No", DialogResult.No) });
-                    break;
-                default:
-                    AddButtons(new Button[] { CreateButton("OK", DialogResult.OK) });
-                    break;
-            }
+            AddButtons(new Button[] { CreateButton("OK", DialogResult.OK) });
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
         }
 
@@ -178,12 +167,6 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.Common.MessageBox
             {
                 case IconType.Information:
                     return SystemIcons.Information;
-                case IconType.Warning:
-                    return SystemIcons.Warning;
-                case IconType.Error:
-                    return SystemIcons.Error;
-                case IconType.Question:
-                    return SystemIcons.Question;
                 default:
                     return null;
             }

@@ -230,9 +230,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.Features.Presence
 
             try
             {
-                if (!customTaskPane.Visible && (null != PanelOrientationClosed))
+                PanelOrientationClosedEventHandler handler = PanelOrientationClosed;
+                if (!customTaskPane.Visible && (null != handler))
                 {
-                    PanelOrientationClosed(customTaskPane);
+                    handler(customTaskPane);
                 }
             }
             catch (Exception ex)
@@ -277,9 +278,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.Features.Presence
                 if (null != customTaskPane)
                 {
                     ScreenData = GetPanelScreenData();
-                    if (null != PanelOrientationUpdated)
+                    PanelOrientationUpdatedEventHandler handler = PanelOrientationUpdated;
+                    if (null != handler)
                     {
-                        PanelOrientationUpdated(customTaskPane, GetOrientation(customTaskPane.DockPosition));
+                        handler(customTaskPane, GetOrientation(customTaskPane.DockPosition));
                     }
                 }
             }

@@ -3,8 +3,12 @@ extern alias caserver;
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Lorvolin.CA.OutlookHostExample;
+using Lorvolin.CA.OutlookIntegrationDataContracts;
+using Microsoft.Office.Interop.Outlook;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -81,6 +85,41 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         public int Mark()
         {
             return ServerOutput.Length;
+        }
+
+        /// <summary>
+        /// A call rings from the number; returns its id.
+        /// </summary>
+        public string Incoming(string number)
+        {
+            return Regex.Match(Server.Execute("incoming " + number), @"call (\d+) IncomingRinging").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The call's status in the add-in's CallList, or null when it is not live.
+        /// </summary>
+        public string Status(string callId)
+        {
+            return Host.Ui(() =>
+            {
+                CallControlInfo info = AddIn.Controller.CallManager.CallList[callId] as CallControlInfo;
+                return null != info ? info.CallStatus : null;
+            });
+        }
+
+        /// <summary>
+        /// Ends the call if it is still live, closes the contact windows and makes the main window current.
+        /// </summary>
+        public void EndCall(string callId)
+        {
+            if (null != Status(callId))
+            {
+                Server.Execute("hangup " + callId);
+                WaitFor(() => null == Status(callId));
+            }
+            Host.Ui(() => Host.Application.Inspectors.Cast<Microsoft.Office.Interop.Outlook.Inspector>().ToList()
+                .ForEach(inspector => inspector.Close(OlInspectorClose.olDiscard)));
+            Host.Main();
         }
 
         public void Dispose()

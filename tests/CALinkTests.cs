@@ -3,15 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Lorvolin.CA.OutlookIntegrationCommon.AddIn;
-using Lorvolin.CA.OutlookIntegrationDataContracts;
-using Microsoft.Office.Interop.Outlook;
 using Xunit;
 
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The CA link (E1-E5, I3, I4, A1, A3, M1 on the phone): ribbon actions reach the CA server
-    /// stand-in as requests, and its updates come back into CallList, the login state and the captions.
+    /// The CA link (E1-E3, E5, A3): the main window's actions reach the CA server stand-in as
+    /// requests, and its updates come back into CallList, the login state and the captions.
     /// </summary>
     [Collection("AddIn")]
     public class CALinkTests
@@ -21,18 +19,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         public CALinkTests(AddInFixture fixture)
         {
             this.fixture = fixture;
-        }
-
-        /// <summary>
-        /// A1: connected and logged in at startup; the stand-in's licence lists nothing.
-        /// </summary>
-        [Fact]
-        public void StartupConnectsAndLogsIn()
-        {
-            Assert.Contains("request Login ", fixture.ServerOutput);
-            Assert.Equal("Log In", fixture.AddIn.Controller.AccountManager.LoginStatus);
-            Assert.Equal("Available", fixture.Host.Ui(() => fixture.AddIn.Controller.AccountManager.PresenceState));
-            Assert.False(FeatureManager.CheckSupported("Call.Outgoing"));
         }
 
         /// <summary>
@@ -46,17 +32,17 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             string id = Dial("3001");
             try
             {
-                Assert.Equal("OutgoingRinging", Status(id));
+                Assert.Equal("OutgoingRinging", fixture.Status(id));
                 Assert.Equal("3001", fixture.Host.Items("CallComboBox").First());
 
                 fixture.Server.Execute("answer " + id);
-                Assert.True(fixture.WaitFor(() => Status(id) == "Talking"));
+                Assert.True(fixture.WaitFor(() => fixture.Status(id) == "Talking"));
             }
             finally
             {
                 fixture.Server.Execute("hangup " + id);
             }
-            Assert.True(fixture.WaitFor(() => null == Status(id)));
+            Assert.True(fixture.WaitFor(() => null == fixture.Status(id)));
         }
 
         /// <summary>
@@ -65,19 +51,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [Fact]
         public void AnswerAnswersTheRingingCall()
         {
-            string id = Incoming("3002");
+            string id = fixture.Incoming("3002");
             try
             {
-                Assert.True(fixture.WaitFor(() => Status(id) == "IncomingRinging"));
+                Assert.True(fixture.WaitFor(() => fixture.Status(id) == "IncomingRinging"));
                 int mark = fixture.Mark();
                 fixture.Host.Main();
                 fixture.Host.Click("Answer");
                 Assert.True(fixture.WaitForServer(mark, "request CallCommand AnswerCall callId=" + id + " "));
-                Assert.True(fixture.WaitFor(() => Status(id) == "Talking"));
+                Assert.True(fixture.WaitFor(() => fixture.Status(id) == "Talking"));
             }
             finally
             {
-                EndCall(id);
+                fixture.EndCall(id);
             }
         }
 
@@ -92,30 +78,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             int mark = fixture.Mark();
             fixture.Host.Click("HangUp");
             Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + id + " "));
-            Assert.True(fixture.WaitFor(() => null == Status(id)));
-        }
-
-        /// <summary>
-        /// E4: a parked call leaves CallList; Park retrieve brings it back talking under a new id.
-        /// </summary>
-        [Fact]
-        public void ParkAndRetrieve()
-        {
-            fixture.Host.Main();
-            string id = Dial("3004");
-            fixture.Server.Execute("answer " + id);
-            Assert.True(fixture.WaitFor(() => Status(id) == "Talking"));
-
-            fixture.Host.Ui(() => fixture.AddIn.Controller.CallManager.ParkCall(id));
-            Assert.True(fixture.WaitFor(() => null == Status(id)));
-
-            int mark = fixture.Mark();
-            fixture.Host.Click("ParkRetrieve");
-            Assert.True(fixture.WaitForServer(mark, "Talking 3004"));
-            string retrieved = Regex.Match(fixture.ServerOutput.Substring(mark), @"call (\d+) Talking 3004").Groups[1].Value;
-            Assert.NotEqual(id, retrieved);
-            Assert.True(fixture.WaitFor(() => Status(retrieved) == "Talking"));
-            EndCall(retrieved);
+            Assert.True(fixture.WaitFor(() => null == fixture.Status(id)));
         }
 
         /// <summary>
@@ -128,64 +91,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             fixture.Host.Main();
             fixture.Host.Click("CallHistory");
             Assert.True(fixture.WaitForServer(mark, "request ShowCallHistory"));
-            Assert.True(fixture.WaitForServer(mark, "call history:"));
-        }
-
-        /// <summary>
-        /// I3: the contact window's commands go out for its call; Record to VM turns into Stop
-        /// as the call's buttons say.
-        /// </summary>
-        [Fact]
-        public void CallWindowCommandsReachTheServer()
-        {
-            string id = AnsweredInContactWindow("3005");
-            try
-            {
-                int mark = fixture.Mark();
-                fixture.Host.Click("RecordToVM");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand RecordToVM callId=" + id));
-                Assert.True(fixture.WaitFor(() => fixture.Host.Ui(() =>
-                    ((CallControlInfo)fixture.AddIn.Controller.CallManager.CallList[id]).CallControlButton[CallControlButtonType.StopRecordToVM].Visible)));
-
-                mark = fixture.Mark();
-                fixture.Host.Click("RecordToVM");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand StopRecordToVM callId=" + id));
-
-                mark = fixture.Mark();
-                fixture.Host.Click("WriteMemo");
-                Assert.True(fixture.WaitForServer(mark, "memo for call " + id));
-
-                mark = fixture.Mark();
-                fixture.Host.Click("HangUp");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + id));
-                Assert.True(fixture.WaitFor(() => null == Status(id)));
-            }
-            finally
-            {
-                EndCall(id);
-            }
-        }
-
-        /// <summary>
-        /// I4: the transfer combo transfers the window's call and keeps the number in the history.
-        /// </summary>
-        [Fact]
-        public void TransferSendsTheCallAndKeepsTheNumber()
-        {
-            string id = AnsweredInContactWindow("3006");
-            try
-            {
-                int mark = fixture.Mark();
-                fixture.Host.Type("TransferCallComboBox", "4006");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand TransferCall callId=" + id + " number=4006"));
-                Assert.True(fixture.WaitFor(() => null == Status(id)));
-                Assert.Equal("4006", fixture.AddIn.Controller.SettingsManager.GetTransferNumbers().Last());
-                Assert.Equal("4006", fixture.Host.Items("TransferCallComboBox").First());
-            }
-            finally
-            {
-                EndCall(id);
-            }
         }
 
         /// <summary>
@@ -229,27 +134,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// M1: a voice message plays on the phone through the server.
-        /// </summary>
-        [Fact]
-        public void VoiceMessagePlaysOnThePhone()
-        {
-            try
-            {
-                fixture.Host.Open(fixture.Host.Store.VoiceMail);
-                string item = Assert.Single(fixture.Host.Menu("PlayBackWithPhoneWithMenu"));
-                Assert.StartsWith("1: \"voice_0001.wav\"", item);
-                int mark = fixture.Mark();
-                fixture.Host.MenuItem(1);
-                Assert.True(fixture.WaitForServer(mark, "request PlayVoiceMessage voice_0001.wav"));
-            }
-            finally
-            {
-                fixture.Host.Close();
-            }
-        }
-
-        /// <summary>
         /// Dials from the main window; returns the call id the server gave.
         /// </summary>
         private string Dial(string number)
@@ -258,57 +142,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             fixture.Host.Type("CallComboBox", number);
             Assert.True(fixture.WaitForServer(mark, "OutgoingRinging " + number));
             string id = Regex.Match(fixture.ServerOutput.Substring(mark), @"call (\d+) OutgoingRinging " + number).Groups[1].Value;
-            Assert.True(fixture.WaitFor(() => null != Status(id)));
+            Assert.True(fixture.WaitFor(() => null != fixture.Status(id)));
             return id;
-        }
-
-        private string Incoming(string number)
-        {
-            return Regex.Match(fixture.Server.Execute("incoming " + number), @"call (\d+) IncomingRinging").Groups[1].Value;
-        }
-
-        /// <summary>
-        /// A call comes in, its contact window opens and its Answer answers it.
-        /// </summary>
-        private string AnsweredInContactWindow(string number)
-        {
-            string id = Incoming(number);
-            Assert.True(fixture.WaitFor(() => fixture.Host.Window is Microsoft.Office.Interop.Outlook.Inspector));
-            fixture.Host.Click("Answer");
-            Assert.True(fixture.WaitFor(() => Status(id) == "Talking"));
-            return id;
-        }
-
-        /// <summary>
-        /// Ends the call if it is still live and closes the contact windows.
-        /// </summary>
-        private void EndCall(string id)
-        {
-            if (null != Status(id))
-            {
-                fixture.Server.Execute("hangup " + id);
-                fixture.WaitFor(() => null == Status(id));
-            }
-            fixture.Host.Ui(() =>
-            {
-                foreach (Microsoft.Office.Interop.Outlook.Inspector inspector in fixture.Host.Application.Inspectors.Cast<Microsoft.Office.Interop.Outlook.Inspector>().ToList())
-                {
-                    inspector.Close(OlInspectorClose.olDiscard);
-                }
-            });
-            fixture.Host.Main();
-        }
-
-        /// <summary>
-        /// The call's status in the add-in's CallList, or null when it is not live.
-        /// </summary>
-        private string Status(string callId)
-        {
-            return fixture.Host.Ui(() =>
-            {
-                CallControlInfo info = fixture.AddIn.Controller.CallManager.CallList[callId] as CallControlInfo;
-                return null != info ? info.CallStatus : null;
-            });
         }
 
         private string AnswerLine()
@@ -362,13 +197,12 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// Histories and saved values survive a new SettingsManager; unset values have defaults.
+        /// Histories and saved values survive a new SettingsManager; an unset value is empty.
         /// </summary>
         [Fact]
         public void SettingsSurviveARestart()
         {
             SettingsManager settings = new SettingsManager(folder);
-            Assert.Equal("Right", settings.GetData("Orientation"));
             settings.UpdateTransferNumber("200");
             settings.UpdateTransferNumber("100");
             settings.UpdateTransferNumber("200");

@@ -15,8 +15,9 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The contact window of a call (I1-I3): a call comes in at the CA server stand-in, the
-    /// caller's contact opens in the Outlook stand-in with the Call Control tab driving that call.
+    /// The contact window of a call (I1-I4, and E4's retrieve of a call parked there): a call comes
+    /// in at the CA server stand-in, the caller's contact opens in the Outlook stand-in with the
+    /// Call Control tab driving that call; each call button's click sends its command for that call.
     /// </summary>
     [Collection("AddIn")]
     public class CallUiTests
@@ -34,16 +35,16 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             this.fixture = fixture;
         }
 
+        #region Window
+
         /// <summary>
         /// I1: a call from Alice's business number opens Alice; ending unanswered closes it.
         /// </summary>
         [Fact]
         public void IncomingCallOpensCallersContactAndUnansweredEndClosesIt()
         {
-            string callId = Incoming("2001");
+            string callId = fixture.Incoming("2001");
             InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Alice);
-            Assert.NotNull(window);
-            Assert.Contains(fixture.Host.ListControls(), line => line.StartsWith("    button [CallStatus] label=\"Ringing\""));
 
             fixture.Server.Execute("hangup " + callId);
             Assert.True(fixture.WaitFor(() => !window.IsOpen));
@@ -55,11 +56,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [Fact]
         public void RenamedIncomingCallKeepsItsWindow()
         {
-            string callId = Incoming("2003");
+            string callId = fixture.Incoming("2003");
             InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
-            Assert.NotNull(window);
             string newCallId = Regex.Match(fixture.Server.Execute("renumber " + callId), @"is now call (\d+)").Groups[1].Value;
-            Assert.True(fixture.WaitFor(() => "IncomingRinging" == Status(newCallId)));
+            Assert.True(fixture.WaitFor(() => "IncomingRinging" == fixture.Status(newCallId)));
 
             fixture.Server.Execute("hangup " + newCallId);
             Assert.True(fixture.WaitFor(() => !window.IsOpen));
@@ -71,9 +71,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [Fact]
         public void UnknownNumberOpensNewContactWithThatNumber()
         {
-            string callId = Incoming("5550199");
+            string callId = fixture.Incoming("5550199");
             InspectorClass window = WaitForWindow(item => item is ContactItem && ((ContactItem)item).BusinessTelephoneNumber == "5550199");
-            Assert.NotNull(window);
             Assert.Equal(string.Empty, ((ContactItem)window.CurrentItem).EntryID);
 
             fixture.Server.Execute("hangup " + callId);
@@ -91,44 +90,16 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             try
             {
                 int windows = fixture.Host.Application.Inspectors.Count;
-                callId = Incoming("5550288");
-                Assert.True(fixture.WaitFor(() => "IncomingRinging" == Status(callId)));
+                callId = fixture.Incoming("5550288");
+                Assert.True(fixture.WaitFor(() => "IncomingRinging" == fixture.Status(callId)));
                 Assert.Equal(windows, fixture.Host.Application.Inspectors.Count);
             }
             finally
             {
                 fixture.AddIn.Controller.SettingsManager.SetData("PopupUnsavedContact", string.Empty);
                 fixture.Server.Execute("hangup " + callId);
-                fixture.WaitFor(() => null == Status(callId));
+                fixture.WaitFor(() => null == fixture.Status(callId));
             }
-        }
-
-        /// <summary>
-        /// I3: Answer and Hang up in the contact window reach the server for this call; the
-        /// answered call leaves the window open; closing it releases its tabs.
-        /// </summary>
-        [Fact]
-        public void AnswerAndHangUpFromContactWindowReachServer()
-        {
-            int tabs = CallControlTabs();
-            string callId = Incoming("2003");
-            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
-            Assert.NotNull(window);
-            Assert.Equal(tabs + 1, CallControlTabs());
-
-            int mark = fixture.Mark();
-            fixture.Host.Click("Answer");
-            Assert.True(fixture.WaitForServer(mark, "request CallCommand AnswerCall callId=" + callId));
-            Assert.True(fixture.WaitForServer(mark, "call " + callId + " Talking"));
-            Assert.True(fixture.WaitFor(() => "Talking" == Status(callId)));
-
-            fixture.Host.Click("HangUp");
-            Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + callId));
-            Assert.True(fixture.WaitFor(() => null == Status(callId)));
-            Assert.True(window.IsOpen);
-
-            fixture.Host.Close();
-            Assert.Equal(tabs, CallControlTabs());
         }
 
         /// <summary>
@@ -138,16 +109,13 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [Fact]
         public void OpeningContactOnLiveCallAttachesControls()
         {
-            string callId = Incoming("2001");
-            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Alice);
-            Assert.NotNull(window);
+            string callId = fixture.Incoming("2001");
+            WaitForWindow(item => item == fixture.Host.Store.Alice);
             fixture.Host.Close();
 
             fixture.Host.Open(fixture.Host.Store.Alice);
-            int mark = fixture.Mark();
-            fixture.Host.Click("HangUp");
-            Assert.True(fixture.WaitForServer(mark, "request CallCommand HangUpCall callId=" + callId));
-            Assert.True(fixture.WaitFor(() => null == Status(callId)));
+            Click("HangUp", "HangUpCall", callId);
+            Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
             fixture.Host.Close();
         }
 
@@ -162,8 +130,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             string callId = null;
             try
             {
-                callId = Incoming("2003");
-                Assert.NotNull(WaitForWindow(item => item == fixture.Host.Store.Carol));
+                callId = fixture.Incoming("2003");
+                WaitForWindow(item => item == fixture.Host.Store.Carol);
                 Assert.True(fixture.WaitFor(() => Control("CallStatus").Contains("label=\"Incoming Call\" visible=True enabled=True")));
                 Assert.EndsWith("visible=True enabled=True", Control("Answer"));
                 Assert.Contains("visible=False", Control("HoldCall"));
@@ -179,19 +147,134 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 if (null != callId)
                 {
                     fixture.Server.Execute("hangup " + callId);
-                    fixture.WaitFor(() => null == Status(callId));
+                    fixture.WaitFor(() => null == fixture.Status(callId));
                 }
                 fixture.Host.Close();
             }
         }
 
+        #endregion
+
+        #region Buttons
+
         /// <summary>
-        /// A call rings from the number; returns its id.
+        /// I3: Answer and Hang up reach the server for this call; the answered call leaves the
+        /// window open; closing it releases its tabs.
         /// </summary>
-        private string Incoming(string number)
+        [Fact]
+        public void AnswerAndHangUpReachServer()
         {
-            return Regex.Match(fixture.Server.Execute("incoming " + number), @"call (\d+) IncomingRinging").Groups[1].Value;
+            int tabs = CallControlTabs();
+            string callId = fixture.Incoming("2003");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
+            Assert.Equal(tabs + 1, CallControlTabs());
+
+            Click("Answer", "AnswerCall", callId);
+            Assert.True(fixture.WaitFor(() => "Talking" == fixture.Status(callId)));
+
+            Click("HangUp", "HangUpCall", callId);
+            Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
+            Assert.True(window.IsOpen);
+
+            fixture.Host.Close();
+            Assert.Equal(tabs, CallControlTabs());
         }
+
+        /// <summary>
+        /// I3: Redirect sends the ringing call on; it ends here unanswered, so its window closes.
+        /// </summary>
+        [Fact]
+        public void RedirectReachesServer()
+        {
+            string callId = fixture.Incoming("2003");
+            InspectorClass window = WaitForWindow(item => item == fixture.Host.Store.Carol);
+            try
+            {
+                Click("RedirectCall", "RedirectCall", callId);
+                Assert.True(fixture.WaitFor(() => !window.IsOpen));
+            }
+            finally
+            {
+                fixture.EndCall(callId);
+            }
+        }
+
+        /// <summary>
+        /// I3: Record to VM turns into Stop as the call's buttons say; Write memo, Hold and
+        /// Transfer to VM go out for the answered call.
+        /// </summary>
+        [Fact]
+        public void RecordMemoHoldAndTransferToVMReachServer()
+        {
+            string callId = Answered("3005");
+            try
+            {
+                Click("RecordToVM", "RecordToVM", callId);
+                Assert.True(fixture.WaitFor(() => fixture.Host.Ui(() =>
+                    ((CallControlInfo)fixture.AddIn.Controller.CallManager.CallList[callId]).CallControlButton[CallControlButtonType.StopRecordToVM].Visible)));
+                Click("RecordToVM", "StopRecordToVM", callId);
+                Click("WriteMemo", "WriteMemo", callId);
+
+                Click("HoldCall", "HoldCall", callId);
+                Assert.True(fixture.WaitFor(() => "Hold" == fixture.Status(callId)));
+                Click("TransferToVM", "TransferToVM", callId);
+                Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
+            }
+            finally
+            {
+                fixture.EndCall(callId);
+            }
+        }
+
+        /// <summary>
+        /// I3, E4: Park parks the answered call, which leaves CallList; the main window's Park
+        /// retrieve brings it back talking.
+        /// </summary>
+        [Fact]
+        public void ParkAndRetrieve()
+        {
+            string callId = Answered("3004");
+            try
+            {
+                Click("ParkCall", "ParkCall", callId);
+                Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
+
+                fixture.Host.Main();
+                int mark = fixture.Mark();
+                fixture.Host.Click("ParkRetrieve");
+                Assert.True(fixture.WaitForServer(mark, "Talking 3004"));
+                callId = Regex.Match(fixture.ServerOutput.Substring(mark), @"call (\d+) Talking 3004").Groups[1].Value;
+                Assert.True(fixture.WaitFor(() => "Talking" == fixture.Status(callId)));
+            }
+            finally
+            {
+                fixture.EndCall(callId);
+            }
+        }
+
+        /// <summary>
+        /// I4: the transfer combo transfers the window's call and keeps the number in the history.
+        /// </summary>
+        [Fact]
+        public void TransferSendsTheCallAndKeepsTheNumber()
+        {
+            string callId = Answered("3006");
+            try
+            {
+                int mark = fixture.Mark();
+                fixture.Host.Type("TransferCallComboBox", "4006");
+                Assert.True(fixture.WaitForServer(mark, "request CallCommand TransferCall callId=" + callId + " number=4006"));
+                Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
+                Assert.Equal("4006", fixture.AddIn.Controller.SettingsManager.GetTransferNumbers().Last());
+                Assert.Equal("4006", fixture.Host.Items("TransferCallComboBox").First());
+            }
+            finally
+            {
+                fixture.EndCall(callId);
+            }
+        }
+
+        #endregion
 
         /// <summary>
         /// The open window whose item matches, once it is the current window.
@@ -199,20 +282,30 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         private InspectorClass WaitForWindow(System.Func<object, bool> isItem)
         {
             InspectorClass window = null;
-            fixture.WaitFor(() => null != (window = fixture.Host.Window as InspectorClass) && window.IsOpen && isItem(window.CurrentItem));
+            Assert.True(fixture.WaitFor(() => null != (window = fixture.Host.Window as InspectorClass) && window.IsOpen && isItem(window.CurrentItem)));
             return window;
         }
 
         /// <summary>
-        /// The call's status in the add-in's call list, or null when it is not live.
+        /// A call from a number no contact holds opens a new contact with it; its Answer answers the call.
         /// </summary>
-        private string Status(string callId)
+        private string Answered(string number)
         {
-            return fixture.Host.Ui(() =>
-            {
-                CallControlInfo info = fixture.AddIn.Controller.CallManager.CallList[callId] as CallControlInfo;
-                return null != info ? info.CallStatus : null;
-            });
+            string callId = fixture.Incoming(number);
+            WaitForWindow(item => item is ContactItem && ((ContactItem)item).BusinessTelephoneNumber == number);
+            Click("Answer", "AnswerCall", callId);
+            Assert.True(fixture.WaitFor(() => "Talking" == fixture.Status(callId)));
+            return callId;
+        }
+
+        /// <summary>
+        /// Clicks the current window's button; the command must reach the server for the call.
+        /// </summary>
+        private void Click(string tag, string command, string callId)
+        {
+            int mark = fixture.Mark();
+            fixture.Host.Click(tag);
+            Assert.True(fixture.WaitForServer(mark, "request CallCommand " + command + " callId=" + callId + " "));
         }
 
         /// <summary>

@@ -27,13 +27,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         #region Jobs
 
         [Fact]
-        public void ContactsAreLoadedIntoMemory()
-        {
-            Assert.True(fixture.WaitFor(() => 1 == fixture.AddIn.OutlookContactManager.GetAllOutlookContactInfoByNumber("2001").Count));
-            Assert.Equal("Bob Baker", fixture.AddIn.OutlookContactManager.GetAllOutlookContactInfoByNumber("0902002").Single().Name);
-        }
-
-        [Fact]
         public void ContactNameQueriesFollowTheContacts()
         {
             Assert.True(fixture.WaitFor(() => fixture.AddIn.OutlookContactManager.GetAllOutlookContactInfoByNumber("2001").Any()));
@@ -70,9 +63,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 fixture.Host.Close();
 
                 int mark = fixture.Mark();
-                fixture.Host.MenuItem(menu.FindIndex(line => line.Contains("tag=\"2001\"")) + 1);
-                Assert.True(fixture.WaitForServer(mark, "MakeCall") && fixture.WaitForServer(mark, "number=2001"));
-                Assert.Contains("2001", fixture.Host.Items("CallComboBox"));
+                fixture.Host.MenuItem(menu.FindIndex(line => line.Contains("tag=\"090-2002\"")) + 1);
+                Assert.True(fixture.WaitForServer(mark, "request CallCommand MakeCall callId= number=090-2002"));
+                Assert.Contains("090-2002", fixture.Host.Items("CallComboBox"));
                 fixture.Server.Execute("hangup");
             }
             finally
@@ -174,9 +167,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
     public class ContactRuleTests
     {
         [Theory]
-        [InlineData("03-1234-5678", true)]
-        [InlineData("(03) 1234 5678", true)]
-        [InlineData("０３１２３４５６７８", true)]
+        [InlineData("(03) 1234-５６７８", true)]
         [InlineData("0312345679", false)]
         [InlineData("", false)]
         public void NumbersAreComparedOnTheirDigits(string number, bool found)

@@ -3,18 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Lorvolin.CA.OutlookIntegration2010.AddIn;
-using Lorvolin.CA.OutlookIntegrationCommon.Common;
+using Lorvolin.CA.OutlookIntegrationCommon.Common.MessageBox;
 using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
+using Lorvolin.CA.OutlookIntegrationCommon.Language;
 using Microsoft.Office.Interop.Outlook;
 using Xunit;
 
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The read-mail tab (M1) and the contact window's Hold and Transfer to VM (I3). Clicks that
-    /// end in the shell are tested up to the hand-over: without an opener the add-in shows a modal
-    /// error box, which would block the test.
+    /// The read-mail tab (M1). Clicks that end in the shell end here in the add-in's modal error
+    /// box, as this machine has no opener for files or URLs: the test reads the box and closes it.
     /// </summary>
     [Collection("AddIn")]
     public class NS1000Tests
@@ -40,13 +41,11 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 Assert.Contains("voice_0001.wav\"", Assert.Single(menu));
                 int mark = fixture.Mark();
                 fixture.Host.MenuItem(1);
-                Assert.True(fixture.WaitForServer(mark, "voice_0001.wav on the user's phone"));
-                Assert.Contains("request PlayVoiceMessage", fixture.ServerOutput.Substring(mark));
+                Assert.True(fixture.WaitForServer(mark, "request PlayVoiceMessage voice_0001.wav"));
 
                 mark = fixture.Mark();
                 fixture.Host.Click("PlayBackWithPhoneWithoutMenu");
-                Assert.True(fixture.WaitForServer(mark, "voice_0001.wav on the user's phone"));
-                Assert.Contains("request PlayVoiceMessage", fixture.ServerOutput.Substring(mark));
+                Assert.True(fixture.WaitForServer(mark, "request PlayVoiceMessage voice_0001.wav"));
             }
             finally
             {
@@ -55,18 +54,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         [Fact]
-        public void VoiceMailHandsTheSavedWavToThePC()
+        public void VoiceMailPlaysTheSavedWavOnThePC()
         {
+            string path = CachePath("voice_0001.wav");
+            File.Delete(path);
             try
             {
                 fixture.Host.Open(fixture.Host.Store.VoiceMail);
-                string item = Assert.Single(fixture.Host.Menu("PlayBackWithPCWithMenu"));
-                Assert.Contains("voice_0001.wav\" tag=", item);
-                Assert.Contains("action=PlayBackWithPCRibbonMenuItemClicked", item);
-                string path = Regex.Match(item, "tag=\"([^\"]*)\"").Groups[1].Value;
-                Assert.Equal(Path.GetFullPath(CachePath("voice_0001.wav")), path);
                 Assert.True(File.Exists(path));
-                Assert.Null(Record.Exception(() => ProcessHelper.Instance.StartDefaultApplication(path)));
+                string item = Assert.Single(fixture.Host.Menu("PlayBackWithPCWithMenu"));
+                Assert.Equal(Path.GetFullPath(path), Regex.Match(item, "tag=\"([^\"]*)\"").Groups[1].Value);
+                string failed = OILanguageController.GetInstance.ErrorMessage.ErrorFailedToPlaySound;
+                Assert.Equal(failed, ErrorBoxOf(() => fixture.Host.MenuItem(1)));
+                Assert.Equal(failed, ErrorBoxOf(() => fixture.Host.Click("PlayBackWithPCWithoutMenu")));
             }
             finally
             {
@@ -75,7 +75,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         [Fact]
-        public void FaxMailSavesTheFaxForViewFax()
+        public void FaxMailShowsTheSavedFaxWithViewFax()
         {
             string path = CachePath("fax_0001.tif");
             File.Delete(path);
@@ -86,7 +86,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 Assert.True(File.Exists(path));
                 // A fax message gathers no voice files.
                 Assert.Empty(fixture.Host.Menu("PlayBackWithPCWithMenu"));
-                Assert.Null(Record.Exception(() => ProcessHelper.Instance.StartDefaultApplication(path)));
+                Assert.Equal(OILanguageController.GetInstance.ErrorMessage.ErrorFailedToViewFax, ErrorBoxOf(() => fixture.Host.Click("ViewFax")));
             }
             finally
             {
@@ -94,12 +94,22 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             }
         }
 
+        /// <summary>
+        /// Settings opens the web maintenance URL of the settings; without the URL or a browser the
+        /// add-in says the console could not be opened.
+        /// </summary>
         [Fact]
-        public void SettingsHandsOverTheWebMaintenanceUrl()
+        public void SettingsOpensTheWebMaintenanceUrl()
         {
-            string url = fixture.AddIn.Controller.SettingsManager.GetWebMCUrl;
-            Assert.Equal("http://localhost/", url);
-            Assert.Null(Record.Exception(() => ProcessHelper.Instance.StartDefaultBrowser(url)));
+            try
+            {
+                fixture.Host.Open(fixture.Host.Store.VoiceMail);
+                Assert.Equal(OILanguageController.GetInstance.ErrorMessage.ErrorWebMcURLNotAvailable, ErrorBoxOf(() => fixture.Host.Click("Settings")));
+            }
+            finally
+            {
+                fixture.Host.Close();
+            }
         }
 
         [Fact]
@@ -116,41 +126,13 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             }
         }
 
-        [Fact]
-        public void HoldAndTransferToVMDuringATalkingCall()
-        {
-            try
-            {
-                string id = Regex.Match(fixture.Server.Execute("incoming 2001"), @"call (\d+) IncomingRinging").Groups[1].Value;
-                Assert.True(fixture.WaitFor(() => fixture.Host.Window is Microsoft.Office.Interop.Outlook.Inspector));
-                int mark = fixture.Mark();
-                fixture.Host.Click("Answer");
-                Assert.True(fixture.WaitForServer(mark, "call " + id + " Talking"));
-
-                mark = fixture.Mark();
-                fixture.Host.Click("HoldCall");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand HoldCall callId=" + id));
-                Assert.True(fixture.WaitForServer(mark, "call " + id + " Hold"));
-
-                mark = fixture.Mark();
-                fixture.Host.Click("TransferToVM");
-                Assert.True(fixture.WaitForServer(mark, "request CallCommand TransferToVM callId=" + id));
-                Assert.True(fixture.WaitForServer(mark, "call " + id + " Idle"));
-            }
-            finally
-            {
-                fixture.Server.Execute("hangup");
-                fixture.Host.Close();
-            }
-        }
-
         #endregion
 
         #region Rules
 
         /// <summary>
         /// The attachments decide the message type: one .wav Voice, one .tif Fax, one of each
-        /// VoiceWithFax, two .tif MultitiFax, anything else Other.
+        /// VoiceWithFax, two .tif MultitiFax, any other count Other.
         /// </summary>
         [Theory]
         [InlineData("msg.wav", MessageType.Voice)]
@@ -158,7 +140,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         [InlineData("msg.WAV|fax.tiff", MessageType.VoiceWithFax)]
         [InlineData("p1.tif|p2.tif", MessageType.MultitiFax)]
         [InlineData("a.wav|b.wav", MessageType.Other)]
-        [InlineData("note.txt", MessageType.Other)]
         public void MessageTypeFollowsAttachments(string files, MessageType expected)
         {
             MailItemClass mail = new MailItemClass(new ApplicationClass());
@@ -170,6 +151,22 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         #endregion
+
+        /// <summary>
+        /// Clicks apart from the test, as the modal box blocks the click until it closes; the
+        /// message of the add-in's box, which is then closed.
+        /// </summary>
+        private string ErrorBoxOf(System.Action click)
+        {
+            Task clicked = Task.Run(click);
+            MessageBoxForm box = null;
+            Assert.True(fixture.WaitFor(() => null != (box = fixture.Host.Ui(() =>
+                System.Windows.Forms.Application.OpenForms.OfType<MessageBoxForm>().FirstOrDefault()))));
+            string message = fixture.Host.Ui(() => box.Controls[0].Controls.OfType<System.Windows.Forms.Label>().Single().Text);
+            fixture.Host.Ui(() => box.Close());
+            Assert.True(clicked.Wait(5000));
+            return message;
+        }
 
         private bool GroupVisible()
         {

@@ -1,4 +1,9 @@
+using System.Collections;
+using System.Configuration;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using Lorvolin.CA.OutlookIntegration2010.Ribbon;
 using Xunit;
 
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
@@ -33,17 +38,30 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             }
         }
 
+        /// <summary>
+        /// A4: the ribbon callbacks write their trace to the debug log of the LogFolder setting.
+        /// </summary>
+        [Fact]
+        public void CallbacksWriteTheDebugLog()
+        {
+            string log = Path.Combine(ConfigurationManager.AppSettings["LogFolder"], "Debug.log");
+            File.Delete(log);
+            fixture.Host.ListControls();
+            Assert.Contains("[ENTER] Lorvolin.CA.OutlookIntegration2010.Ribbon.RibbonItemsManager.GetExplorerTabVisible", File.ReadAllText(log));
+        }
+
+        /// <summary>
+        /// A5: a second main window gets its own tab; closing it releases that tab.
+        /// </summary>
         [Fact]
         public void SecondMainWindowGetsItsTabAndClosingReleasesIt()
         {
-            System.Reflection.FieldInfo field = typeof(Ribbon.RibbonItemsManager).GetField("wrappedExplorerCollection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            System.Func<int> tabs = () => fixture.Host.Ui(() => ((System.Collections.IDictionary)field.GetValue(fixture.AddIn.RibbonItemsManager)).Count);
-            int before = tabs();
+            int tabs = ExplorerTabs();
             fixture.Host.NewWindow();
             object second = fixture.Host.Window;
             try
             {
-                Assert.Equal(before + 1, tabs());
+                Assert.Equal(tabs + 1, ExplorerTabs());
                 // The window's own tab answers the label callbacks; without one they would be empty.
                 Assert.Contains(fixture.Host.ListControls(), line => line.Contains("[HangUp]") && !line.Contains("label=\"\""));
             }
@@ -51,8 +69,14 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             {
                 fixture.Host.Close();
             }
-            Assert.Equal(before, tabs());
+            Assert.Equal(tabs, ExplorerTabs());
             Assert.NotSame(second, fixture.Host.Window);
+        }
+
+        private int ExplorerTabs()
+        {
+            FieldInfo tabs = typeof(RibbonItemsManager).GetField("wrappedExplorerCollection", BindingFlags.NonPublic | BindingFlags.Instance);
+            return fixture.Host.Ui(() => ((IDictionary)tabs.GetValue(fixture.AddIn.RibbonItemsManager)).Count);
         }
     }
 }

@@ -1,5 +1,8 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -159,7 +162,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
 
         /// <summary>
         /// I3: Answer and Hang up reach the server for this call; the answered call leaves the
-        /// window open; closing it releases its tabs.
+        /// window open, each control listening once for the window's next call; closing it
+        /// releases its tabs.
         /// </summary>
         [Fact]
         public void AnswerAndHangUpReachServer()
@@ -175,6 +179,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
             Click("HangUp", "HangUpCall", callId);
             Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
             Assert.True(window.IsOpen);
+            Delegate[] handlers = ActivateCallControlHandlers(window);
+            Assert.Equal(handlers.Length, handlers.Select(handler => handler.Target).Distinct().Count());
 
             fixture.Host.Close();
             Assert.Equal(tabs, CallControlTabs());
@@ -266,7 +272,13 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 Assert.True(fixture.WaitForServer(mark, "request CallCommand TransferCall callId=" + callId + " number=4006"));
                 Assert.True(fixture.WaitFor(() => null == fixture.Status(callId)));
                 Assert.Equal("4006", fixture.AddIn.Controller.SettingsManager.GetTransferNumbers().Last());
+
+                // Reading the combo box does not invalidate the ribbon, which Office would answer
+                // by reading it again, endlessly.
+                string log = Path.Combine(ConfigurationManager.AppSettings["LogFolder"], "Debug.log");
+                File.Delete(log);
                 Assert.Equal("4006", fixture.Host.Items("TransferCallComboBox").First());
+                Assert.DoesNotContain("RibbonItemsManager.Invalidate", File.ReadAllText(log));
             }
             finally
             {
@@ -315,6 +327,21 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         {
             FieldInfo tabs = typeof(RibbonItemsManager).GetField("wrappedInspectorCollection", BindingFlags.NonPublic | BindingFlags.Instance);
             return fixture.Host.Ui(() => ((IDictionary)tabs.GetValue(fixture.AddIn.RibbonItemsManager)).Count);
+        }
+
+        /// <summary>
+        /// The handlers of the window's ActivateCallControlRequest (the controls waiting for its call).
+        /// </summary>
+        private Delegate[] ActivateCallControlHandlers(InspectorClass window)
+        {
+            FieldInfo tabs = typeof(RibbonItemsManager).GetField("wrappedInspectorCollection", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo request = typeof(Inspector.WrappedInspector).GetField("ActivateCallControlRequest", BindingFlags.NonPublic | BindingFlags.Instance);
+            return fixture.Host.Ui(() =>
+            {
+                Inspector.WrappedInspector wrappedInspector = ((IDictionary)tabs.GetValue(fixture.AddIn.RibbonItemsManager)).Keys
+                    .Cast<Inspector.WrappedInspector>().Single(wrapped => wrapped.Inspector == window);
+                return ((Delegate)request.GetValue(wrappedInspector)).GetInvocationList();
+            });
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Lorvolin.CA.OutlookIntegration2010.AddIn;
+using Lorvolin.CA.OutlookIntegration2010.Helper;
 using Lorvolin.CA.OutlookIntegrationCommon.Common.MessageBox;
 using Lorvolin.CA.OutlookIntegrationCommon.Features.NS1000;
 using Lorvolin.CA.OutlookIntegrationCommon.Language;
@@ -95,6 +96,28 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
+        /// A voice message with a fax gathers both files: Play on PC lists the voice, View fax opens the fax.
+        /// </summary>
+        [Fact]
+        public void VoiceWithFaxMailPlaysTheVoiceAndShowsTheFax()
+        {
+            MailItemClass mail = new MailItemClass(fixture.Host.Application) { Sent = true };
+            mail.PropertyAccessor.SetTransportHeaders("X-Mailer: NS1000 Unified Messaging\r\nCaller-ID: 2003\r\n");
+            mail.Attachments.Add("voice_0002.wav", new byte[] { 1 });
+            mail.Attachments.Add("fax_0002.tif", new byte[] { 1 });
+            try
+            {
+                fixture.Host.Open(mail);
+                Assert.Contains("voice_0002.wav\"", Assert.Single(fixture.Host.Menu("PlayBackWithPCWithMenu")));
+                Assert.Equal(OILanguageController.GetInstance.ErrorMessage.ErrorFailedToViewFax, ErrorBoxOf(() => fixture.Host.Click("ViewFax")));
+            }
+            finally
+            {
+                fixture.Host.Close();
+            }
+        }
+
+        /// <summary>
         /// Settings opens the web maintenance URL of the settings; without the URL or a browser the
         /// add-in says the console could not be opened.
         /// </summary>
@@ -148,6 +171,18 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
                 mail.Attachments.Add(file, new byte[] { 1 });
             }
             Assert.Equal(expected, new AttachmentManager().GetMessageType(mail));
+        }
+
+        /// <summary>
+        /// A header is the line that starts with its name and a colon, not the name inside a
+        /// longer name or another header's value.
+        /// </summary>
+        [Fact]
+        public void HeaderIsReadFromItsOwnLine()
+        {
+            MailItemClass mail = new MailItemClass(new ApplicationClass());
+            mail.PropertyAccessor.SetTransportHeaders("Subject: Caller-ID unknown\r\nX-Caller-ID-Source: PBX\r\nCaller-ID: 2001\r\n");
+            Assert.Equal("2001", ExtendedMapiHelper.Instance.ReadMessageHeader(mail, "Caller-ID"));
         }
 
         #endregion

@@ -28,9 +28,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
             Logger logger = DebugLog.Instance;
             logger.Enter(MethodBase.GetCurrentMethod());
             // A null window or a null or empty marker leaves all fields as they were. A later
-            // valid call overwrites them, so only the newest bar is tracked.
+            // valid call removes the held bar first, so only the newest bar is tracked.
             if (explorer != null && false == string.IsNullOrEmpty(marker))
             {    
+                RemoveMarker();
                 markerText = marker;
                 // The last argument makes the bar temporary, so Office does not keep it after the
                 // application closes. The name is the fixed prefix plus the marker, e.g. "CA
@@ -55,6 +56,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
             logger.Enter(MethodBase.GetCurrentMethod());
             if (inspector != null && false == string.IsNullOrEmpty(marker))
             {    
+                RemoveMarker();
                 markerText = marker;
                 commandBar = inspector.CommandBars.Add(name + markerText, Office.MsoBarPosition.msoBarTop, false, true);
                 id = commandBar.Id;

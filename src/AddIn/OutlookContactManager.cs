@@ -236,6 +236,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
         private void LoadOutlookContacts()
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
+            bool limitReached = false;
             try
             {
                 // The elements in contactItems is 1-based
@@ -251,6 +252,12 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                     {
                         contactsInfo.Add(Convert(contactItem) as IContactContextMenu);
                     }
+                }
+                // A contact past the 5000th only tells that the folder holds more; it is not kept.
+                limitReached = contactsInfo.Count > 5000;
+                if (limitReached)
+                {
+                    contactsInfo.RemoveAt(5000);
                 }
 
                 // Populate the loaded contacts into memory
@@ -274,9 +281,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                 this.thisAddIn.Controller.UIThreadAccessor.BeginInvoke(new MethodInvoker(() =>
                 {
                     MessageBoxManager.Instance.CloseModelessMessageBox();
-                    // A total of 5000 or more is taken to mean the load stopped at the cap, so the
-                    // user is told not all contacts are in memory.
-                    if (base.TotalOutlookContactItems() >= 5000)
+                    // The load stopped at the cap, so the user is told not all contacts are in
+                    // memory.
+                    if (limitReached)
                     {
                         MessageBoxManager.Instance.ShowModalMessageBox(OILanguageController.GetInstance.InfoMessage.Category,
                             OILanguageController.GetInstance.InfoMessage.ContactLimitReached, MessageBoxForm.ButtonType.OK, MessageBoxForm.IconType.Information);
@@ -366,18 +373,14 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
         #endregion
 
         /// <summary>
-        /// Clears the list first, then stops a load that is still running, so the list may briefly
-        /// be filled again by that load before it is aborted.
+        /// Stops a load that is still running first, then clears the list, so that load cannot
+        /// fill it again.
         /// </summary>
         private void UnloadOutlookContacts()
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
             try
             {
-                {
-                    // Clear outlook contact list
-                    base.ClearOutlookContactItems();
-                }
                 if (null != this.retrieveContactThread)
                 {
                     if (this.retrieveContactThread.IsAlive)
@@ -388,6 +391,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                         // after Deinitialize releases it.
                         this.retrieveContactThread.Join();
                     }
+                }
+                {
+                    // Clear outlook contact list
+                    base.ClearOutlookContactItems();
                 }
             }
             catch (Exception ex)

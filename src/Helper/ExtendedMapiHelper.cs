@@ -61,14 +61,15 @@ namespace Lorvolin.CA.OutlookIntegration2010.Helper
                         // type counts as no headers.
                         object outlookObject = mailItem.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x007D001E");
                         string outlookObjectString = outlookObject as string;
-                        if (!string.IsNullOrEmpty(outlookObjectString) && outlookObjectString.IndexOf(header, StringComparison.Ordinal) != -1)
+                        // The header is the first line that starts with the name and a colon, so
+                        // the name inside a longer name or another header's value does not count.
+                        int headerIndex = ("\r\n" + outlookObjectString).IndexOf("\r\n" + header + ":", StringComparison.Ordinal);
+                        if (!string.IsNullOrEmpty(outlookObjectString) && headerIndex != -1)
                         {
-                            // The match is ordinal and case-sensitive, takes the first occurrence,
-                            // and skips one character after the name. Example: header "X-Fax" in
-                            // "X-Fax: 123\r\nTo: a" gives " 123", trimmed to "123". A name at the
-                            // very end of the text throws here, which the catch turns into an
-                            // empty string.
-                            outlookObjectString = outlookObjectString.Substring(outlookObjectString.IndexOf(header, StringComparison.Ordinal) + header.Length + 1).Split(new string[] { "\r\n" }, StringSplitOptions.None)[0];
+                            // The match is ordinal and case-sensitive, and skips the colon after
+                            // the name. Example: header "X-Fax" in "X-Fax: 123\r\nTo: a" gives
+                            // " 123", trimmed to "123".
+                            outlookObjectString = outlookObjectString.Substring(headerIndex + header.Length + 1).Split(new string[] { "\r\n" }, StringSplitOptions.None)[0];
 
                             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
                             return outlookObjectString.Trim();

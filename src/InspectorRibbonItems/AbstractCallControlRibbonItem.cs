@@ -172,8 +172,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems
             this.currentCallControlInfo = null;
             if (this.WrappedInspector != null)
             {
-                // Re-subscribing lets the inspector hand over the next call. Each call here adds
-                // one more handler, and Activate then runs once per registration.
+                // Re-subscribing lets the inspector hand over the next call. The handler is removed
+                // first, so the item stays subscribed once however often it deactivates.
+                this.WrappedInspector.ActivateCallControlRequest -= new CallControlDelegateEventHandler(Activate);
                 this.WrappedInspector.ActivateCallControlRequest += new CallControlDelegateEventHandler(Activate);
             }
             DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());

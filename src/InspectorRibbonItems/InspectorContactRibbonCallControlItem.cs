@@ -148,9 +148,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems
 
             if (null != WrappedInspector)
             {
-                // Deactivate adds the Activate handler again without removing it first, so every
-                // deactivation adds one more subscription; later requests then run Activate once
-                // per subscription.
+                // The Activate handler is removed before it is added again, so the item stays
+                // subscribed once however often it deactivates.
+                WrappedInspector.ActivateCallControlRequest -= new CallControlDelegateEventHandler(Activate);
                 WrappedInspector.ActivateCallControlRequest += new CallControlDelegateEventHandler(Activate);
             }
 

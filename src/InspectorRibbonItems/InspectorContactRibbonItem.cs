@@ -47,9 +47,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems
             // value, including a missing one, shows it.
             if (GetConfigParameters.GetConfigParamters.GetOutlookMailControlFlag() != "1")  
             {
-                // Mail items get the email context menu; every other item type gets the contact
-                // menu.
-                if (WrappedInspector.Inspector.CurrentItem is Microsoft.Office.Interop.Outlook.MailItem)
+                // Mail items get the email context menu; every other item type, or the earlier menu
+                // without a wrapped inspector, gets the contact menu.
+                if (null != WrappedInspector && WrappedInspector.Inspector.CurrentItem is Microsoft.Office.Interop.Outlook.MailItem)
                 {
                     DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
                     return (string)ribbonContactMenu.ShowEmailContextMenu(0, 0);

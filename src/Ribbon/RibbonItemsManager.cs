@@ -870,8 +870,8 @@ namespace Lorvolin.CA.OutlookIntegration2010.Ribbon
         }
 
         /// <summary>
-        /// The combo box callbacks invalidate the ribbon after delegating, so Office queries every
-        /// callback again.
+        /// The combo box getters only read; the change callback invalidates the ribbon after
+        /// delegating, so Office queries every callback again.
         /// </summary>
         public string GetComboBoxText(Microsoft.Office.Core.IRibbonControl control)
         {
@@ -881,8 +881,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Ribbon
             if (null != InspectorRibbonTab)
             {
                 returnText = InspectorRibbonTab.GetComboBoxText(control);
-                // Invalidate runs inside a getter, and Office calls getters as it redraws.
-                Invalidate();
             }
             DebugLog.Instance.Exit(MethodInfo.GetCurrentMethod());
             return returnText;
@@ -896,7 +894,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Ribbon
             if (null != InspectorRibbonTab)
             {
                 itemLabel = InspectorRibbonTab.GetComboBoxItemLabel(control, index);
-                Invalidate();
             }
             DebugLog.Instance.Exit(MethodInfo.GetCurrentMethod());
             return itemLabel;
@@ -910,7 +907,6 @@ namespace Lorvolin.CA.OutlookIntegration2010.Ribbon
             if (null != InspectorRibbonTab)
             {
                 count = InspectorRibbonTab.GetComboBoxItemCount(control);
-                Invalidate();
             }
             DebugLog.Instance.Exit(MethodInfo.GetCurrentMethod());
             return count;
@@ -1042,9 +1038,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.Ribbon
                 {
                     explorerManager.ThisAddIn.Controller.CallManager.MakeCall(control.Tag);
 
-                    // ExplorerClass is the concrete COM class. The dialed-number history is
-                    // updated only when the menu was used from an explorer, not from an inspector.
-                    if (control.Context is Microsoft.Office.Interop.Outlook.ExplorerClass)
+                    // The dialed-number history is updated only when the menu was used from an
+                    // explorer, not from an inspector.
+                    if (control.Context is Microsoft.Office.Interop.Outlook.Explorer)
                     {
                         explorerManager.ThisAddIn.Controller.SettingsManager.UpdateDialedNumber(control.Tag);
                     }

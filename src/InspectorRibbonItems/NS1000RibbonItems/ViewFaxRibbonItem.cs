@@ -36,7 +36,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems.NS1000RibbonIt
             this.FeatureName = "NS1000.ViewFax";
             this.Caption = OILanguageController.GetInstance.NS1000.ViewFax;
             this.Image = Resources.fax_png32;
-            // Without a FromFax entry, faxFilePath stays null and OnAction does nothing.
+            // Without a Fax entry, faxFilePath stays null and OnAction does nothing.
             if (ribbonTab != null && ribbonTab.FilePathCollection != null && ribbonTab.FilePathCollection.ContainsKey(FileType.Fax))
             {
                 // This holds the tab's own list object, so changes made to that list are seen

@@ -8,7 +8,7 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The CA link (E1-E3, E5, A3): the main window's actions reach the CA server stand-in as
+    /// The CA link: the main window's actions reach the CA server stand-in as
     /// requests, and its updates come back into CallList, the login state and the captions.
     /// </summary>
     [Collection("AddIn")]
@@ -22,7 +22,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E1: a dialed number reaches the server; CallList follows ringing, talking, idle; the
+        /// A dialed number reaches the server; CallList follows ringing, talking, idle; the
         /// number heads the dropdown.
         /// </summary>
         [Fact]
@@ -46,7 +46,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E2: the main window's Answer answers the ringing incoming call.
+        /// The main window's Answer answers the ringing incoming call.
         /// </summary>
         [Fact]
         public void AnswerAnswersTheRingingCall()
@@ -68,7 +68,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E3: the main window's Hang up ends the current call.
+        /// The main window's Hang up ends the current call.
         /// </summary>
         [Fact]
         public void HangUpEndsTheCurrentCall()
@@ -82,7 +82,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E5: Call history asks the server to show its history.
+        /// Call history asks the server to show its history.
         /// </summary>
         [Fact]
         public void CallHistoryIsShownByTheServer()
@@ -94,7 +94,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// A3: a language change reported by the server turns the captions Japanese.
+        /// A language change reported by the server turns the captions Japanese.
         /// </summary>
         [Fact]
         public void ServerLanguageChangeTurnsCaptionsJapanese()
@@ -112,7 +112,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// Log-out empties the dial dropdown (the mended slip); log-in brings the history back.
+        /// Log-out empties the dial dropdown; log-in brings the history back.
         /// </summary>
         [Fact]
         public void LogOutEmptiesTheDialDropdown()

@@ -18,7 +18,7 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The contact window of a call (I1-I4, and E4's retrieve of a call parked there): a call comes
+    /// The contact window of a call (and the main window's retrieve of a call parked there): a call comes
     /// in at the CA server stand-in, the caller's contact opens in the Outlook stand-in with the
     /// Call Control tab driving that call; each call button's click sends its command for that call.
     /// </summary>
@@ -41,7 +41,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         #region Window
 
         /// <summary>
-        /// I1: a call from Alice's business number opens Alice; ending unanswered closes it.
+        /// A call from Alice's business number opens Alice; ending unanswered closes it.
         /// </summary>
         [Fact]
         public void IncomingCallOpensCallersContactAndUnansweredEndClosesIt()
@@ -54,7 +54,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I1: a call the server renames keeps its window; ending unanswered under the new id closes it.
+        /// A call the server renames keeps its window; ending unanswered under the new id closes it.
         /// </summary>
         [Fact]
         public void RenamedIncomingCallKeepsItsWindow()
@@ -69,7 +69,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I1: an unknown number opens a new unsaved contact holding it.
+        /// An unknown number opens a new unsaved contact holding it.
         /// </summary>
         [Fact]
         public void UnknownNumberOpensNewContactWithThatNumber()
@@ -106,7 +106,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I1/I3: a contact closed while its call rings, then opened by hand, gets the controls
+        /// A contact closed while its call rings, then opened by hand, gets the controls
         /// of that call again.
         /// </summary>
         [Fact]
@@ -123,7 +123,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I2: with a licence, the status label and each button's visible and enabled state
+        /// With a licence, the status label and each button's visible and enabled state
         /// follow the call.
         /// </summary>
         [Fact]
@@ -161,7 +161,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         #region Buttons
 
         /// <summary>
-        /// I3: Answer and Hang up reach the server for this call; the answered call leaves the
+        /// Answer and Hang up reach the server for this call; the answered call leaves the
         /// window open, each control listening once for the window's next call; closing it
         /// releases its tabs.
         /// </summary>
@@ -187,7 +187,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I3: Redirect sends the ringing call on; it ends here unanswered, so its window closes.
+        /// Redirect sends the ringing call on; it ends here unanswered, so its window closes.
         /// </summary>
         [Fact]
         public void RedirectReachesServer()
@@ -206,7 +206,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I3: Record to VM turns into Stop as the call's buttons say; Write memo, Hold and
+        /// Record to VM turns into Stop as the call's buttons say; Write memo, Hold and
         /// Transfer to VM go out for the answered call.
         /// </summary>
         [Fact]
@@ -233,7 +233,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I3, E4: Park parks the answered call, which leaves CallList; the main window's Park
+        /// Park parks the answered call, which leaves CallList; the main window's Park
         /// retrieve brings it back talking.
         /// </summary>
         [Fact]
@@ -259,7 +259,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// I4: the transfer combo transfers the window's call and keeps the number in the history.
+        /// The transfer combo transfers the window's call and keeps the number in the history.
         /// </summary>
         [Fact]
         public void TransferSendsTheCallAndKeepsTheNumber()

@@ -12,7 +12,7 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// Contacts in memory (A1, A2), the contact menus (E7, I5, read-mail tab) and new e-mail.
+    /// Contacts in memory, the contact menus (also the read-mail tab's) and new e-mail.
     /// </summary>
     [Collection("AddIn")]
     public class ContactTests

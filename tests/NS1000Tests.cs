@@ -15,7 +15,7 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The read-mail tab (M1). Clicks that end in the shell end here in the add-in's modal error
+    /// The read-mail tab. Clicks that end in the shell end here in the add-in's modal error
     /// box, as this machine has no opener for files or URLs: the test reads the box and closes it.
     /// </summary>
     [Collection("AddIn")]

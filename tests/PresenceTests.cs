@@ -12,7 +12,7 @@ using Xunit;
 namespace Lorvolin.CA.OutlookIntegration2010.Tests
 {
     /// <summary>
-    /// The main window's call status menu (E6), presence setting menu (E8) and presence panel (E9).
+    /// The main window's call status menu, presence setting menu and presence panel.
     /// </summary>
     [Collection("AddIn")]
     public class PresenceTests
@@ -25,7 +25,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E6: a live call is listed with its number, contact name and status image; clicking it
+        /// A live call is listed with its number, contact name and status image; clicking it
         /// opens the caller's contact.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E8: the menu offers the server's states; choosing one reaches the server and the item
+        /// The menu offers the server's states; choosing one reaches the server and the item
         /// shows the state the server then reports.
         /// </summary>
         [Fact]
@@ -86,7 +86,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E9: the toggle shows the pane listing the colleagues, a colleague's change appears in
+        /// The toggle shows the pane listing the colleagues, a colleague's change appears in
         /// it, and the toggle hides it again.
         /// </summary>
         [Fact]
@@ -114,7 +114,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// E9: moving or re-docking the pane saves its position, size and orientation; the user
+        /// Moving or re-docking the pane saves its position, size and orientation; the user
         /// closing it leaves the toggle off, so the next toggle shows it again.
         /// </summary>
         [Fact]

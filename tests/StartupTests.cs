@@ -39,7 +39,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// A4: the ribbon callbacks write their trace to the debug log of the LogFolder setting.
+        /// The ribbon callbacks write their trace to the debug log of the LogFolder setting.
         /// </summary>
         [Fact]
         public void CallbacksWriteTheDebugLog()
@@ -51,7 +51,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Tests
         }
 
         /// <summary>
-        /// A5: a second main window gets its own tab; closing it releases that tab.
+        /// A second main window gets its own tab; closing it releases that tab.
         /// </summary>
         [Fact]
         public void SecondMainWindowGetsItsTabAndClosingReleasesIt()

@@ -175,19 +175,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
         }
 
         /// <summary>
-        /// fileType is a whole file name; a match means it ends with one of the listed extensions,
+        /// fileName is a whole file name; a match means it ends with one of the listed extensions,
         /// e.g. "Note.WAV" matches ".wav".
         /// </summary>
-        private static bool IsMatchFileType(string fileType, params string[] fileTypeList)
+        private static bool IsMatchFileType(string fileName, params string[] fileTypeList)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             var isMatch = false;
 
-            if (!string.IsNullOrEmpty(fileType) && null != fileTypeList)
+            if (!string.IsNullOrEmpty(fileName) && null != fileTypeList)
             {
                 foreach (var checkFileType in fileTypeList)
                 {
-                    if (fileType.EndsWith(checkFileType, StringComparison.OrdinalIgnoreCase))
+                    if (fileName.EndsWith(checkFileType, StringComparison.OrdinalIgnoreCase))
                     {
                         isMatch = true;
                         break;

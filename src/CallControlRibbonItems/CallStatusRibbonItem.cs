@@ -121,37 +121,37 @@ namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
                     return;
                 }
 
-                Image caption = null;
+                Image statusImage = null;
                 string text = string.Empty;
 
-                // Null, empty or unknown status strings leave caption and text unset, so the
+                // Null, empty or unknown status strings leave statusImage and text unset, so the
                 // previous icon and label stay in place.
                 if ((null != currentCallControlInfo) && (false == string.IsNullOrEmpty(currentCallControlInfo.CallStatus)))
                 {
                     switch (currentCallControlInfo.CallStatus)
                     {
                         case "IncomingRinging":
-                            caption = Resources.ringing_png32;
+                            statusImage = Resources.ringing_png32;
                             text = OILanguageController.GetInstance.Call.StatusIncoming;
                             break;
                         case "OutgoingRinging":
-                            caption = Resources.ringing_png32;
+                            statusImage = Resources.ringing_png32;
                             text = OILanguageController.GetInstance.Call.StatusRinging;
                             break;
                         case "Recall":
-                            caption = Resources.ringing_png32;
+                            statusImage = Resources.ringing_png32;
                             text = OILanguageController.GetInstance.Call.StatusRecall;
                             break;
                         case "Talking":
-                            caption = Resources.busy_png32;
+                            statusImage = Resources.busy_png32;
                             text = OILanguageController.GetInstance.Call.StatusConnected;
                             break;
                         case "Hold":
-                            caption = Resources.onhold_png32;
+                            statusImage = Resources.onhold_png32;
                             text = OILanguageController.GetInstance.Call.StatusHold;
                             break;
                         case "Conferenced":
-                            caption = Resources.conference_status_png32;
+                            statusImage = Resources.conference_status_png32;
                             // Conferenced shows its own icon but reuses the connected label, same
                             // as Talking.
                             text = OILanguageController.GetInstance.Call.StatusConnected;
@@ -159,9 +159,9 @@ namespace Lorvolin.CA.OutlookIntegration2010.CallControlRibbonItems
                     }
                 }
 
-                if (null != caption)
+                if (null != statusImage)
                 {
-                    Image = caption;
+                    Image = statusImage;
                 }
 
                 if (false == string.IsNullOrEmpty(text))

@@ -69,14 +69,14 @@ namespace Lorvolin.CA.OutlookIntegration2010.ExplorerRibbonItems
       {
         // Null, empty or whitespace-only text dials nothing and leaves the current text and timer
         // as they are.
-        string s = string.IsNullOrEmpty(text) ? string.Empty : text.Trim();
-        if (!string.IsNullOrEmpty(s))
+        string trimmedText = string.IsNullOrEmpty(text) ? string.Empty : text.Trim();
+        if (!string.IsNullOrEmpty(trimmedText))
         {
           // Stopping before the later Start restarts the full five seconds from the latest dial.
           // Otherwise an already running countdown would clear the text early.
           timerDialClear.Stop();
 
-          dialedNumber = s;
+          dialedNumber = trimmedText;
 
           // The number is capped at 32 characters. For example, a 40-character entry keeps its
           // first 32, and the trim then drops a space left at the cut, so the result can be

@@ -11,12 +11,12 @@ namespace Lorvolin.CA.OutlookIntegration2010.Helper
     /// </summary>
     public class ExtendedMapiHelper
     {
-        #region private static readonly ExtendedMapiHelper xmailer = new ExtendedMapiHelper();
+        #region private static readonly ExtendedMapiHelper instance = new ExtendedMapiHelper();
 
         /// <summary>
         /// Instance variable
         /// </summary>
-        private static readonly ExtendedMapiHelper xmailer = new ExtendedMapiHelper();
+        private static readonly ExtendedMapiHelper instance = new ExtendedMapiHelper();
 
         #endregion
 
@@ -29,7 +29,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.Helper
         /// </summary>
         public static ExtendedMapiHelper Instance
         {
-            get { return xmailer; }
+            get { return instance; }
         }
 
         #endregion

@@ -52,11 +52,11 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonItems
                 if (null != WrappedInspector && WrappedInspector.Inspector.CurrentItem is Microsoft.Office.Interop.Outlook.MailItem)
                 {
                     DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
-                    return (string)ribbonContactMenu.ShowEmailContextMenu(0, 0);
+                    return ribbonContactMenu.ShowEmailContextMenu(0, 0);
                 }
                 DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
 
-                return (string)ribbonContactMenu.ShowContactContextMenu(0, 0, false);
+                return ribbonContactMenu.ShowContactContextMenu(0, 0, false);
             }
 
             else return "";

@@ -20,7 +20,7 @@ namespace Lorvolin.CA.OutlookIntegrationCommon.AddIn
         /// <summary>
         /// The most contacts kept in memory; the derived manager's loader stops there as well.
         /// </summary>
-        private const int MaxOutlookContactItems = 5000;
+        protected const int MaxOutlookContactItems = 5000;
 
         /// <summary>
         /// Guards outlookContactItems.

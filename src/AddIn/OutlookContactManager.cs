@@ -240,10 +240,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
             try
             {
                 // The elements in contactItems is 1-based
-                List<IContactContextMenu> contactsInfo = new List<IContactContextMenu>(5000);
+                List<IContactContextMenu> contactsInfo = new List<IContactContextMenu>(MaxOutlookContactItems);
                 // Items uses 1-based indexing. The loop also ends once the list grows past 5000
                 // entries, which caps memory for very large folders.
-                for (int i = 1; contactsInfo.Count <= 5000 && !(i > this.contactItems.Count); i++)
+                for (int i = 1; contactsInfo.Count <= MaxOutlookContactItems && !(i > this.contactItems.Count); i++)
                 {
                     ContactItem contactItem = this.contactItems[i] as ContactItem;
                     // Distribution lists and other non-contact items in the folder come back as
@@ -254,10 +254,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                     }
                 }
                 // A contact past the 5000th only tells that the folder holds more; it is not kept.
-                limitReached = contactsInfo.Count > 5000;
+                limitReached = contactsInfo.Count > MaxOutlookContactItems;
                 if (limitReached)
                 {
-                    contactsInfo.RemoveAt(5000);
+                    contactsInfo.RemoveAt(MaxOutlookContactItems);
                 }
 
                 // Populate the loaded contacts into memory
@@ -444,10 +444,10 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
             // When several contacts share the number, the first one in memory wins.
-            IContactContextMenu oi = base.GetFirstOutlookContactInfoByNumber(callerNumber);
-            if (null != oi)
+            IContactContextMenu contactInfo = base.GetFirstOutlookContactInfoByNumber(callerNumber);
+            if (null != contactInfo)
             {
-                DataConnectorManager.Instance.ContactConnector.GetOutlookContactNameResponse(callerNumber, oi.Name);
+                DataConnectorManager.Instance.ContactConnector.GetOutlookContactNameResponse(callerNumber, contactInfo.Name);
             }
             else
             {
@@ -456,19 +456,19 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
             DebugLog.Instance.Exit(System.Reflection.MethodBase.GetCurrentMethod());
         }
 
-        private void ContactConnector_NotifyGetOutlookContactNameList(List<string> callerNumber)
+        private void ContactConnector_NotifyGetOutlookContactNameList(List<string> callerNumbers)
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
             // Remove all duplicated numbers from the input
-            List<string> uniqueNumbers = callerNumber.Distinct().ToList();
+            List<string> uniqueNumbers = callerNumbers.Distinct().ToList();
             // Populate data from local memory
             Dictionary<string, string> names = new Dictionary<string, string>();
             foreach (string number in uniqueNumbers)
             {
-                IContactContextMenu oi = base.GetFirstOutlookContactInfoByNumber(number);
-                if (null != oi)
+                IContactContextMenu contactInfo = base.GetFirstOutlookContactInfoByNumber(number);
+                if (null != contactInfo)
                 {
-                    names[number] = oi.Name;
+                    names[number] = contactInfo.Name;
                 }
                 else
                 {

@@ -217,7 +217,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                         CallControlInfo callControlInfo = null;
                         // Looks up by EntryID first. The CustomerID probe is used only for an
                         // unsaved item, which has an empty EntryID.
-                        String callId = GetCallId(contactItem.EntryID);;
+                        String callId = GetCallId(contactItem.EntryID);
                         if (String.IsNullOrEmpty(callId)
                             && String.IsNullOrEmpty(contactItem.EntryID))
                         {

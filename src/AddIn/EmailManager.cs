@@ -97,7 +97,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
                         {
                             // The draft is passed in and handed back, so each contact adds one
                             // more recipient to the same item.
-                            outgoingMail = GetReceipient(outgoingMail, emailInfo, emailInfo.Email);
+                            outgoingMail = AddRecipient(outgoingMail, emailInfo, emailInfo.Email);
                         }
                     }
                     // Passing false shows the draft modelessly, so the call returns while the
@@ -126,7 +126,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.AddIn
         /// Adds name as a To recipient and returns the same mail item; the name argument is always
         /// the contact's email, so the fallback re-adds that same string.
         /// </summary>
-        private static Outlook.MailItem GetReceipient(Outlook.MailItem outgoingMail, EmailInfo emailInfo, string name)
+        private static Outlook.MailItem AddRecipient(Outlook.MailItem outgoingMail, EmailInfo emailInfo, string name)
         {
             DebugLog.Instance.Enter(System.Reflection.MethodBase.GetCurrentMethod());
             Outlook.Recipient recipient = outgoingMail.Recipients.Add(name);

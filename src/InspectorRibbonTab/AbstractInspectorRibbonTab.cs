@@ -140,7 +140,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
@@ -160,7 +160,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     item.OnAction();
@@ -178,7 +178,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             int itemCount = 0;
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     itemCount = item.GetComboBoxItemCount();
@@ -194,7 +194,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             string label = string.Empty;
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     label = item.GetComboBoxItemLabel(index);
@@ -210,7 +210,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             string text = string.Empty;
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     text = item.GetComboBoxText();
@@ -225,7 +225,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     item.OnChange(text);
@@ -241,7 +241,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
 
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     text = item.GetLabel();
@@ -261,7 +261,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             bool visible = false;
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     visible = item.GetVisible();
@@ -278,7 +278,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             bool enable = false;
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     enable = item.GetEnable();
@@ -294,7 +294,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (null != control)
             {
-                AbstractInspectorRibbonItem item = this.GetCallControlRibbonItem(control.Tag);
+                AbstractInspectorRibbonItem item = this.GetRibbonItem(control.Tag);
                 if (null != item)
                 {
                     DebugLog.Instance.Exit(MethodBase.GetCurrentMethod());
@@ -347,7 +347,7 @@ namespace Lorvolin.CA.OutlookIntegration2010.InspectorRibbonTab
         /// Null or empty tags return null, as do tags not in the collection, so the callers can
         /// simply check for null.
         /// </summary>
-        private AbstractInspectorRibbonItem GetCallControlRibbonItem(string tag)
+        private AbstractInspectorRibbonItem GetRibbonItem(string tag)
         {
             DebugLog.Instance.Enter(MethodBase.GetCurrentMethod());
             if (!string.IsNullOrEmpty(tag))

@@ -122,8 +122,7 @@ namespace Lorvolin.CA.CAServerStandIn
                             }
                             else
                             {
-                                Call call = NewCall("IncomingRinging", argument, true);
-                                SendCall(call);
+                                SendCall(NewCall("IncomingRinging", argument, true));
                             }
                             break;
                         case "answer":
